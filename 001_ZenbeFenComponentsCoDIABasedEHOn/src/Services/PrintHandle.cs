@@ -1,0 +1,8 @@
+using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
+
+namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Services
+{
+	public class PrintHandle : OneClickPrintService.OneClickPrintHandle
+	{
+	}
+}

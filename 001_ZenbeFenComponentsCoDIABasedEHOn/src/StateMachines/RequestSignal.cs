@@ -1,0 +1,26 @@
+#region Using directives
+
+using CoDIA.Infrastructure.DesignByContract;
+
+#endregion
+
+
+namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines
+{
+    namespace StateMachineSignals
+    {
+        internal class RequestSignal : SubSignal
+        {
+            internal RequestSignal(string signalName, SignalBase parentSignal)
+                : base(signalName, parentSignal)
+            {
+                DbC.Require(this, parentSignal is AsyncSignal, "Parent signal should be derived from AsyncSignal.");
+            }
+
+            public new AsyncSignal Parent
+            {
+                get { return base.Parent as AsyncSignal; }
+            }
+        }
+    }
+}

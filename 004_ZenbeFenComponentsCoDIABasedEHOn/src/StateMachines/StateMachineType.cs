@@ -1,0 +1,8 @@
+namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachines
+{
+    enum StateMachineType
+    {
+        InitializationStateMachine,
+        PrintStateMachine
+    }
+}
