@@ -72,7 +72,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine
       bool isPrintAvailable = false;
       string templateFileName;
 
-      bool isLandscapeMode = item.Configuration.PrintPageOrientation == Services.PrintPageOrientation.Landscape;
+      bool isLandscapeMode = item.Configuration.PrintPageOrientation == global::ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.PrintPageOrientation.Landscape;
 
       // Converts the user data to the plugin dataset
       DatasetConverter converter = new DatasetConverter(resourceManager, isCoverPage);

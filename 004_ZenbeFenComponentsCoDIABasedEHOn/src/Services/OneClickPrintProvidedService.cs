@@ -1,19 +1,15 @@
 using System;
 
 using CoDIA.Services;
+using CoDIA.Services.Implementation;
 using CoDIA.Services.MessageQueues;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DatasetFromXmlProvider; 
 using CoDIA.Infrastructure.Configuration;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.TitlePageService;
 using CoDIA.Parts;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachines.StateMachineSignals;
 using CoDIA.Infrastructure.DesignByContract;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachines;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachines.StateMachineSignals.Signals;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachines.StateMachineSignals.Signals.OneClickPrintPort;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachines.StateMachineSignals.Signals.OneClickPrintPort.OneClickPrintService;
 using CoDIA.Infrastructure.Exceptions;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.Services

@@ -94,7 +94,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
             {
                 // Keeps the image's aspect ratio by deriving one side of position from the other:
                 // in the first branch width follows height, otherwise height follows width.
-                if (img.Height / img.Width > 1)
+                if ((float)img.Height / img.Width > 1)
                 {
                     position.Width = img.Width * (position.Height / img.Height);
                 }

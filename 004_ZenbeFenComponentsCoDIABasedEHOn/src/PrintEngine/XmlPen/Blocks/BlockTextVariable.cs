@@ -112,11 +112,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
                 {
                     sf.FormatFlags |= StringFormatFlags.DirectionVertical;
                 }
-                if (this.FontAlign == BlockBase.AlignType.Center)
+                if (this.FontAlign == AlignType.Center)
                 {
                     sf.Alignment = StringAlignment.Center;
                 }
-                if (this.FontAlign == BlockBase.AlignType.Right)
+                if (this.FontAlign == AlignType.Right)
                 {
                     sf.Alignment = StringAlignment.Far;
                 }
@@ -263,11 +263,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
                 {
                     sf.FormatFlags |= StringFormatFlags.DirectionVertical;
                 }
-                if (this.FontAlign == BlockBase.AlignType.Center)
+                if (this.FontAlign == AlignType.Center)
                 {
                     sf.Alignment = StringAlignment.Center;
                 }
-                if (this.FontAlign == BlockBase.AlignType.Right)
+                if (this.FontAlign == AlignType.Right)
                 {
                     sf.Alignment = StringAlignment.Far;
                 }
