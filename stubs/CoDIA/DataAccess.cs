@@ -13,6 +13,14 @@ namespace CoDIA.Services.Application.DataAccess
 {
     public enum DataAccessMode { Reading, Editing }
 
+    /// <summary>A value as a service hands it over.</summary>
+    [Serializable]
+    public class DataContainer
+    {
+        public DataContainer(CoDIAValue value) { Value = value; }
+        public CoDIAValue Value { get; private set; }
+    }
+
     /// <summary>A path to a device value and a number the caller gets back with the answer.</summary>
     [Serializable]
     public class DataReference
@@ -62,12 +70,11 @@ namespace CoDIA.Services.Application.DataAccess.DataAccessService
 
     /// <summary>One value read, with its flags and the caller's reference.</summary>
     [Serializable]
-    public class ReadResponseData
+    public class ReadResponseData : DataContainer
     {
-        public ReadResponseData(object value, int clientReference, object flags) { Value = value; ClientReference = clientReference; Flags = flags; }
-        public object Value { get; private set; }
+        public ReadResponseData(CoDIAValue value, int clientReference, IBasicDataObjectFlagsValue flags) : base(value) { ClientReference = clientReference; Flags = flags; }
         public int ClientReference { get; private set; }
-        public object Flags { get; private set; }
+        public IBasicDataObjectFlagsValue Flags { get; private set; }
     }
 }
 

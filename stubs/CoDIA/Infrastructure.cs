@@ -21,6 +21,7 @@ namespace CoDIA.Infrastructure.DesignByContract
         public static void Assert(object caller, bool condition, string message) { Check(caller, condition, message); }
         public static void Ensure(object caller, bool condition, string message) { Check(caller, condition, message); }
         public static void Fail(object caller, string message) { Check(caller, false, message); }
+        public static void Fail(object caller, string message, Exception innerException) { Check(caller, false, message + (innerException == null ? "" : " (" + innerException.Message + ")")); }
 
         public static void RequireParameterNotNull(object caller, params object[] values)
         {

@@ -202,6 +202,7 @@ namespace CoDIA.Runtime
         private readonly List<Module> modules = new List<Module>();
         private readonly Dictionary<string, Tuple<string, string>> connections = new Dictionary<string, Tuple<string, string>>();
         private readonly Dictionary<int, PortBase> ports = new Dictionary<int, PortBase>();
+        private readonly HashSet<string> heldServices = new HashSet<string>();
         private readonly IResourceManager resourceManager;
         private int lastPortId;
 
@@ -317,7 +318,7 @@ namespace CoDIA.Runtime
         public IAbstractServer GetService(int portId, Type serverType, IAbstractClient client)
         {
             IAbstractServer server = null;
-            CoDIAThread.Invoke(() => server = GetService(ports[portId], serverType, client));
+            CoDIAThread.Invoke(() => { server = GetService(ports[portId], serverType, client); heldServices.Add(portId + "|" + serverType.FullName); });
             return server;
         }
 
@@ -335,8 +336,11 @@ namespace CoDIA.Runtime
 
         public void ReleaseServiceRequest(int requestId, int portId, string ownModuleName, string portAlias, Type serverType)
         {
-            Answer(requestId, () => new AsyncResult(requestId, ports.ContainsKey(portId) ? CoDIAException.Success : new CoDIAException("Unknown port " + portId)), null);
+            Answer(requestId, () => new AsyncResult(requestId, heldServices.Remove(portId + "|" + serverType.FullName) || ports.ContainsKey(portId) ? CoDIAException.Success : new CoDIAException("Unknown port " + portId)), null);
         }
+
+        /// <summary>Whether a server of the type was handed out on the port and not released (for the host and its tests).</summary>
+        public bool IsServiceHeld(int portId, Type serverType) { return heldServices.Contains(portId + "|" + serverType.FullName); }
 
         public void ClosePortRequest(int requestId, int portId)
         {

@@ -1,6 +1,7 @@
 // Stand-in for the CoDIA sequence engine (SequenceContext, CoRoutine and their helpers), written from how the
 // OneClickPrint modules call it: the woven sequences run synchronously, suspend at WaitForResponse and are resumed by
-// CoRoutine.ContinueSequence; all of it runs on one CoDIA thread.
+// CoRoutine.ContinueSequence; all of it runs on one CoDIA thread. Un-woven children (AutoHandleDefinedException, Run,
+// SetSequenceResult on a context never started) end at their parent's Yield; Run waits for its answer on the CoDIA thread.
 using global::System;
 using global::System.Collections;
 using global::System.Collections.Generic;
@@ -62,6 +63,25 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
                 }
             }
             return true;
+        }
+
+        /// <summary>Runs the next queued call here, on the CoDIA thread, waiting for one if none is queued.</summary>
+        internal static void RunNext(int millisecondsTimeout)
+        {
+            if (!IsCurrent) throw new InvalidOperationException("RunNext must be called on the CoDIA thread.");
+            Action action;
+            lock (queue)
+            {
+                if (queue.Count == 0 && !Monitor.Wait(queue, millisecondsTimeout)) throw new CoDIAException("No answer within " + millisecondsTimeout + " ms.");
+                if (queue.Count == 0) return;
+                action = queue.Dequeue();
+            }
+            try { action(); }
+            catch (Exception ex)
+            {
+                LastException = ex;
+                Logging.Log.Error("CoDIAThread", "Unhandled exception in a CoDIA call", ex);
+            }
         }
 
         private static void Run()
@@ -132,6 +152,8 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
         private readonly Queue<AsyncResult> pending = new Queue<AsyncResult>();
         private AsyncResult sequenceResult;
         private bool disposed;
+        private bool unwoven;
+        private readonly List<SequenceContext> unwovenChildren = new List<SequenceContext>();
 
         public SequenceContext() : this(null) { }
 
@@ -157,7 +179,47 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
 
         public SequenceContext NewChild() { return new SequenceContext(this); }
         public bool IsDisposed() { return disposed; }
-        public void Yield() { }
+        /// <summary>Children run un-woven (form b, never started by ExecuteSequence) have ended here: their results become pending.</summary>
+        public void Yield()
+        {
+            foreach (SequenceContext child in unwovenChildren)
+            {
+                if (child.disposed) continue;
+                AsyncResult result = child.Finish();
+                AddPending(new AsyncResult(RequestIdentifier, result.ResponseCode, result.ResponseParameters));
+            }
+            unwovenChildren.Clear();
+        }
+
+        /// <summary>Form (b): runs the body; a CoDIAException it throws becomes the sequence result.</summary>
+        public void AutoHandleDefinedException(Action body)
+        {
+            MarkUnwoven();
+            try { body(); }
+            catch (CoDIAException ex) { SetSequenceResult(ex); }
+        }
+
+        /// <summary>Form (b): sends the request and waits here for its answer, running the other queued CoDIA calls meanwhile.</summary>
+        public void Run<TResponse, TArgument>(out TResponse response, Action<int, TArgument> request, int requestId, TArgument argument) where TResponse : AsyncResult
+        {
+            MarkUnwoven();
+            CoRoutine.Register(this);
+            try
+            {
+                request(requestId, argument);
+                while (pending.Count == 0) CoDIAThread.RunNext(30000);
+                ExecutionResult = new ExecutionResult(pending.Dequeue());
+            }
+            finally { CoRoutine.Unregister(this); }
+            response = ExecutionResult.Result as TResponse;
+        }
+
+        private void MarkUnwoven()
+        {
+            if (ExecutionPosition >= 0 || unwoven) return;
+            unwoven = true;
+            if (Parent != null) Parent.unwovenChildren.Add(this);
+        }
         public void PushObject(object value) { stack.Push(value); }
         public object PopObject() { return stack.Pop(); }
 
@@ -175,6 +237,7 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
 
         public void SetSequenceResult(CoDIAException code, params object[] responseParameters)
         {
+            MarkUnwoven();
             sequenceResult = new AsyncResult(RequestIdentifier, code, responseParameters);
         }
 
@@ -198,6 +261,9 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
         private static int lastId;
 
         internal static int NewRequestIdentifier() { return Interlocked.Increment(ref lastId); }
+
+        internal static void Register(SequenceContext context) { contexts[context.RequestIdentifier] = context; }
+        internal static void Unregister(SequenceContext context) { contexts.Remove(context.RequestIdentifier); }
 
         public static void ExecuteSequence(SequenceContext context, object[] parameters)
         {
@@ -252,6 +318,47 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
             {
                 ContinueSequence(new AsyncResult(context.Parent.RequestIdentifier, result.ResponseCode, result.ResponseParameters));
             }
+        }
+    }
+
+    /// <summary>A mutex between sequences: a sequence that does not get it waits until it is handed on.</summary>
+    public class CoRoutineMutex
+    {
+        private readonly Queue<int> waiters = new Queue<int>();
+        private bool owned;
+
+        public CoRoutineMutex(string name) { }
+
+        /// <summary>False when the mutex is taken at once; true when the sequence must wait to be continued.</summary>
+        public bool WaitOne(int requestId)
+        {
+            if (!owned) { owned = true; return false; }
+            waiters.Enqueue(requestId);
+            return true;
+        }
+
+        public void ReleaseMutex()
+        {
+            if (waiters.Count == 0) { owned = false; return; }
+            CoRoutine.ContinueSequence(waiters.Dequeue());
+        }
+    }
+
+    /// <summary>An event sequences wait on: each waiting child ends, and so resumes its parent, when the event is set.</summary>
+    public class SequenceWaitEvent
+    {
+        private readonly List<SequenceContext> waiting = new List<SequenceContext>();
+
+        public void Sequence_WaitOneMultithread(SequenceContext context) { CoDIAThread.Invoke(() => waiting.Add(context)); }
+
+        public void ContinueWaitingSequences()
+        {
+            CoDIAThread.Invoke(() =>
+            {
+                SequenceContext[] children = waiting.ToArray();
+                waiting.Clear();
+                foreach (SequenceContext child in children) CoRoutine.ContinueSequence(child.Parent.RequestIdentifier);
+            });
         }
     }
 
