@@ -3,6 +3,7 @@ using System.Collections;
 
 using CoDIA.BasicDataTypes;
 using CoDIA.Services.Application.DataAccess;
+using DataAccessService = CoDIA.Services.Application.DataAccess.DataAccessService;
 using CoDIA.Infrastructure.Disposability;
 using CoDIA.Infrastructure.Localization;
 using CoDIA.Infrastructure.NameManagement;

@@ -10,6 +10,7 @@ using CoDIA.Extension.EDDDataTypes;
 using CoDIA.Extension.EDDDataTypes.List;
 using CoDIA.Extension.EDDDataTypes.ListItem;
 using CoDIA.Services.Application.DataAccess;
+using DataAccessService = CoDIA.Services.Application.DataAccess.DataAccessService;
 using CoDIA.Extension.Services.Application.Communication.ParameterBlockDataTransferService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Managers;
 using CoDIA.Infrastructure.Localization;
@@ -63,8 +64,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
     [SequenceImplementation]
     public void Sequence_ReadDataset(SequenceContext context, DataObjectReferenceValue root)
     {
-      SequenceContext timeout = new SequenceContext(context);
-      Sequence_InternalReadDataset(timeout, root);
+      Sequence_InternalReadDataset(context, root);
       context.Yield();
     }
 

@@ -8,6 +8,7 @@ using CoDIA.Infrastructure.Logging;
 using CoDIA.Infrastructure.Localization;
 using CoDIA.Infrastructure.RequestIdentifiers;
 using CoDIA.Services.Application.DataAccess;
+using DataAccessService = CoDIA.Services.Application.DataAccess.DataAccessService;
 
 using CoDIA.BasicDataTypes;
 using CoDIA.Extension.DataTypes;

@@ -11,6 +11,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
     using CoDIA.Infrastructure.Localization;
     using CoDIA.Infrastructure.RequestIdentifiers;
     using CoDIA.Services.Application.DataAccess;
+    using DataAccessService = CoDIA.Services.Application.DataAccess.DataAccessService;
     using System;
     using System.Text;
 
@@ -518,7 +519,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
                         {
                             format = FormatPlaceHolderPrefix + format;
                         }
-                        result = FormatUtil.SinglePrintf(format, valueBoxed);
+                        result = Infrastructure.StringFormatter.FormatAsPrintf(format, valueBoxed);
                     }
                     else
                     {

@@ -6,6 +6,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
     using CoDIA.Infrastructure.Localization;
     using CoDIA.Infrastructure.RequestIdentifiers;
     using CoDIA.Services.Application.DataAccess;
+    using DataAccessService = CoDIA.Services.Application.DataAccess.DataAccessService;
     /// <summary>
     /// Defines fixed text data item.
     /// </summary>

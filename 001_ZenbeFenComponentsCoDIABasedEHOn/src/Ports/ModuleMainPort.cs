@@ -21,6 +21,7 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Manager
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.ModuleInformation;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines;
+using StateMachineSignals = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines.StateMachineSignals;
 
 #endregion
 

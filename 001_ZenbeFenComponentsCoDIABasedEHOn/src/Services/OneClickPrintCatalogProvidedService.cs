@@ -3,6 +3,7 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMa
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using CoDIA.Infrastructure.DesignByContract;
 using CoDIA.Services.Implementation;
+using OneClickPrintCatalogService = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Services
 {

@@ -14,6 +14,7 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Service
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines.StateMachineSignals;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
+using OneClickPrintCatalogService = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines.InitializationStateMachine
 {
@@ -522,8 +523,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
         moduleLifetimeManager.PrintCatalogManager.ConfigurationChanged += new PrintCatalogManager.ConfigurationChangedHandler(this.PrintCatalogManager_ConfigurationChanged);
         moduleLifetimeManager.PrintCatalogManager.PrintItemStatusChanged += new PrintCatalogManager.PrintItemStatusChangedHandler(this.PrintCatalogManager_PrintItemStatusChanged);
                     moduleLifetimeManager.PrintCatalogManager.InitializePrintCatalog();
-        ChangeStatusForAllPrintItems(OneClickPrintCatalogService.PrintStatus.Available, false);
-        ChangeStatusForAllPrintItems(OneClickPrintCatalogService.PrintStatus.Unavailable, true);
+        ChangeStatusForAllPrintItems(OneClickPrintCatalogService.PrintStatus.Unavailable, false);
+        ChangeStatusForAllPrintItems(OneClickPrintCatalogService.PrintStatus.Available, true);
                     moduleLifetimeManager.StateMachineConnector.SendSignalToStateMachine(
                         StateMachineType.InitializationStateMachine,
                         0,

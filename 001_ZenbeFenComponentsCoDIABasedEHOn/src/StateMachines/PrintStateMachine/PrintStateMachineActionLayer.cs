@@ -3,10 +3,7 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Manager
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.PrintEngine;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines.StateMachineSignals;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines.StateMachineSignals.Signals.OneClickPrintPort.OneClickPrintService;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Services.OneClickPrintHelpers;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService.Datasets.OneClickPrintCatalog;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using CoDIA.BasicDataTypes;
@@ -23,13 +20,11 @@ using CoDIA.Services;
 using CoDIA.Services.Application.DataAccess;
 using CoDIA.Services.Application.DataAccess.DataAccessService;
 using CoDIA.Services.Implementation.Clients.Application.DataAccess.DataAccessService;
+using DataAccessClientData = CoDIA.Services.Implementation.Clients.Application.DataAccess.DataAccessService.DataAccessClientData;
 using CoDIA.Services.Infrastructure.ApplicationService;
 using CoDIA.Services.Infrastructure.ServiceManagement;
 using CoDIA.Services.Infrastructure.TransactionManagementService;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines.StateMachineSignals.Signals.ApplicationBusinessSignals.OneClickPrintDS;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines.StateMachineSignals.Signals.ApplicationBusinessSignals.DeviceModelConfigurationDS;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDDDatasetReader;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines.StateMachineSignals.Signals.ApplicationBusinessSignals.ParameterBlockDataTransferDS;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.StateMachines.PrintStateMachine
 {
@@ -136,6 +131,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 		[SynchronousExecutionAllowed]
 		internal void Sequence_ReadParameters(SequenceContext context, SignalContainer signalContainer)
 		{
+			if (context == null) context = new SequenceContext();
+			if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = c => Sequence_ReadParameters(c, signalContainer); CoRoutine.ExecuteSequence(context, new object[0]); return; }
 
 			bool isOnline = false;
 			oneClickPrintProvidedService = GetProvidedService(signalContainer);
@@ -144,21 +141,28 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 			PrintItemIdentifier printItemIdentifier = signalContainer.Arguments[0] as PrintItemIdentifier;
 
 
+			CoDIAException returnValue = CoDIAException.Success;
+			if (context.ExecutionPosition == 0)
+			{
 			handle = new DeviceModelPrintHandle();
 			oneClickPrintProvidedService.Client.PreparePrintResponse(signalContainer.SignalIdentifier, CoDIAException.Success, handle);
 
-			CoDIAException returnValue = this.CheckAndInitPrintItem(printItemIdentifier);
+			returnValue = this.CheckAndInitPrintItem(printItemIdentifier);
 			this.SetPrintItemStatus(printItem, PrintStatus.PrintingInProgress);
+			}
 			bool allFine = returnValue.IsSuccess();
 
-			if (allFine)
+			if (allFine && context.ExecutionPosition <= 1)
 			{
+				if (context.ExecutionPosition < 1)
+				{
 				moduleLifetimeManager.DataAccessRequiredService.DataAccessServer.SetAccessModeRequest(context.RequestIdentifier, DataAccessMode.Editing);
 				context.Yield();
-				if (!context.WaitForResponse(1))
+				if (context.WaitForResponse(1))
 				{
 					context.BreakAfterYield = true;
 					return;
+				}
 				}
 
 				returnValue = context.ExecutionResult.Result.ResponseCode;
@@ -173,15 +177,18 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 
 			allFine = returnValue.IsSuccess();
 
-			if(allFine)
+			if(allFine && context.ExecutionPosition <= 2)
 			{
+				if (context.ExecutionPosition < 2)
+				{
 				SequenceContext childContext1 = new SequenceContext(context);
 				Sequence_ReadOnlineState(childContext1);
 				context.Yield();
-				if (!context.WaitForResponse(2))
+				if (context.WaitForResponse(2))
 				{
 					context.BreakAfterYield = true;
 					return;
+				}
 				}
 
 				returnValue = context.ExecutionResult.Result.ResponseCode;
@@ -201,13 +208,16 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 
 			if(allFine)
 			{
+				if (context.ExecutionPosition < 3)
+				{
                 SequenceContext childContext = new SequenceContext(context);
                 Sequence_ReadDeviceModelParameters(childContext, isOnline, printItem.Configuration.PrintPageOrientation);
 				context.Yield();
-				if (!context.WaitForResponse(3))
+				if (context.WaitForResponse(3))
 				{
 					context.BreakAfterYield = true;
 					return;
+				}
 				}
 
                 returnValue = context.ExecutionResult.Result.ResponseCode;
@@ -388,9 +398,12 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 
 		private void Sequence_ReadOnlineState(SequenceContext context)
 		{
+			if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = Sequence_ReadOnlineState; CoRoutine.ExecuteSequence(context, new object[0]); return; }
 			bool returnValue = false;
 			CoDIAException exception =CoDIAException.Success;
 
+			if (context.ExecutionPosition == 0)
+			{
 			DataReference[] references = new DataReference[]
 				{
 					new DataReference(new DataObjectReferenceValue("CommunicationInformation.CommunicationEnabled"))
@@ -398,10 +411,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 
 			moduleLifetimeManager.DataAccessRequiredService.DataAccessServer.ReadDataObjectsRequest(context.RequestIdentifier, references);
 			context.Yield();
-			if (!context.WaitForResponse(1))
+			if (context.WaitForResponse(1))
 			{
 				context.BreakAfterYield = true;
 				return;
+			}
 			}
 
 			exception = context.ExecutionResult.Result.ResponseCode;
@@ -432,6 +446,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 		[SynchronousExecutionAllowed]
 		private void Sequence_ReadDeviceModelParameters(SequenceContext context, bool isOnline, PrintPageOrientation pageOrientaion)
 		{
+			if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = c => Sequence_ReadDeviceModelParameters(c, isOnline, pageOrientaion); CoRoutine.ExecuteSequence(context, new object[0]); return; }
 
 			EDDMenuDataItem onlineParametersDataset = null;
 			EDDMenuDataItem offlineParametersDataset = null;
@@ -440,14 +455,16 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 
 			if (isOnline)
 			{
-               
+				if (context.ExecutionPosition == 0)
+				{
                 SequenceContext childContext = context.NewChild();
                 this.Sequence_GetEDDMenuObjects(childContext, moduleLifetimeManager.ConfigurationManager.OnlineParametersMenu);
 				context.Yield();
-				if (!context.WaitForResponse(1))
+				if (context.WaitForResponse(1))
 				{
 					context.BreakAfterYield = true;
 					return;
+				}
 				}
 				exception = context.ExecutionResult.Result.ResponseCode;
 				bool allFinedReadingEDDMenu = exception.IsSuccess();
@@ -459,13 +476,16 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 
 			else
 			{
+				if (context.ExecutionPosition == 0)
+				{
                 SequenceContext childContext = context.NewChild();
                 this.Sequence_GetEDDMenuObjects(childContext, moduleLifetimeManager.ConfigurationManager.OfflineParametersMenu);
 				context.Yield();
-				if (!context.WaitForResponse(2))
+				if (context.WaitForResponse(2))
 				{
 					context.BreakAfterYield = true;
 					return;
+				}
 				}
 				exception = context.ExecutionResult.Result.ResponseCode;
 				bool allFinedReadingEDDMenu = exception.IsSuccess();
@@ -509,6 +529,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 				isNextPageAvailable = exception.IsSuccess();
 			}
 
+			context.SetSequenceResult(exception);
 			context.ExecutionState = SequenceContext.SequenceExecutionState.Finished;
 			return;
 		}
@@ -516,17 +537,23 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 		[SynchronousExecutionAllowed]
 		private void Sequence_GetEDDMenuObjects(SequenceContext context, DataObjectReferenceValue menuRoot)
 		{
+			if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = c => Sequence_GetEDDMenuObjects(c, menuRoot); CoRoutine.ExecuteSequence(context, new object[0]); return; }
             EDDMenuDataItem menuItem = null;
 
 			CoDIAException exception = null;
 
+				if (context.ExecutionPosition < 2)
+				{
+				if (context.ExecutionPosition < 1)
+				{
 				SequenceContext countContext = context.NewChild();
 				Sequence_ReadParametersCount(countContext, menuRoot);
 				context.Yield();
-				if (!context.WaitForResponse(1))
+				if (context.WaitForResponse(1))
 				{
 					context.BreakAfterYield = true;
 					return;
+				}
 				}
 
 				progressHelper = new ProgressHelper(applicationServer, moduleName, parametersCount, 
@@ -562,10 +589,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
                 eddDatasetReader.Sequence_ReadDataset ( childContext, new DataObjectReferenceValue( menuRoot ) );
 
 				context.Yield();
-				if (!context.WaitForResponse(2))
+				if (context.WaitForResponse(2))
 				{
 					context.BreakAfterYield = true;
 					return;
+				}
 				}
 
 				exception = context.ExecutionResult.Result.ResponseCode;
@@ -623,6 +651,9 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
         [SynchronousExecutionAllowed]
         private void Sequence_ReadParametersCount(SequenceContext context, DataObjectReferenceValue menuRoot)
         {
+            if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = c => Sequence_ReadParametersCount(c, menuRoot); CoRoutine.ExecuteSequence(context, new object[0]); return; }
+            if (context.ExecutionPosition == 0)
+            {
             DataReference [] parameterRefs = new DataReference[]
             {
                 new DataReference(
@@ -635,10 +666,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 
             moduleLifetimeManager.DataAccessRequiredService.DataAccessServer.ReadDataObjectsRequest(context.RequestIdentifier, parameterRefs);
             context.Yield();
-            if (!context.WaitForResponse(1))
+            if (context.WaitForResponse(1))
             {
                 context.BreakAfterYield = true;
                 return;
+            }
             }
 
             if (!context.ExecutionResult.IsSuccessful())

@@ -579,7 +579,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                     blockFloatingPanel.InitDataSet(ref base.dataSet);
                 }
                 RectangleF item = (RectangleF)arrayLists[num++];
-                BlockFloatingPanel.ProcessVerticalDocking(blockFloatingPanel, ref item, rectangleF);
+                ProcessVerticalDocking(blockFloatingPanel, ref item, rectangleF);
                 blockFloatingPanel.DrawBlock(ref gr, item, new PointF(0f, 0f));
             }
             arrayLists.Clear();
@@ -598,7 +598,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                     blockFloatingPanel1.InitDataSet(ref base.dataSet);
                 }
                 RectangleF rectangleF1 = (RectangleF)arrayLists[num++];
-                BlockFloatingPanel.ProcessVerticalDocking(blockFloatingPanel1, ref rectangleF1, rectangleF);
+                ProcessVerticalDocking(blockFloatingPanel1, ref rectangleF1, rectangleF);
                 blockFloatingPanel1.DrawBlock(ref gr, rectangleF1, new PointF(0f, 0f));
             }
             arrayLists.Clear();
@@ -617,7 +617,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                     blockFloatingPanel2.InitDataSet(ref base.dataSet);
                 }
                 RectangleF item1 = (RectangleF)arrayLists[num++];
-                BlockFloatingPanel.ProcessVerticalDocking(blockFloatingPanel2, ref item1, rectangleF);
+                ProcessVerticalDocking(blockFloatingPanel2, ref item1, rectangleF);
                 blockFloatingPanel2.DrawBlock(ref gr, item1, new PointF(0f, 0f));
             }
         }
