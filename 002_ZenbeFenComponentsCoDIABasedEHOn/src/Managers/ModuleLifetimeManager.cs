@@ -35,6 +35,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers
 			printCatalogManager = new PrintCatalogManager(this);
 			progressManager = new ProgressManager();
 			printEngine = new PrintEngine.PrintEngine(resourceManager);
+			printEngine.GhostscriptPath = configuration["GhostscriptPath"] as string;
 
 			#region Create state machines
 

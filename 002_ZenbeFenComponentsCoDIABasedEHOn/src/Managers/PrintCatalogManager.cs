@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
+using OneClickPrintCatalogService = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 using CoDIA.Infrastructure.DesignByContract;
 using CoDIA.Infrastructure.Logging;
 
@@ -297,9 +298,9 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers
 			{
 				if (catalogs[0].RootPrintItem[0].Children[0].Children != null)
 				{
-					if (catalogs[0].RootPrintItem[0].Children[0].Children.Length > 0)
+					if (catalogs[0].RootPrintItem[0].Children.Length > 0)
 					{
-						PrintItemIdentifier titlePageId = catalogs[0].RootPrintItem[0].Children[0].Children[0].PrintItemId;
+						PrintItemIdentifier titlePageId = catalogs[0].RootPrintItem[0].Children[0].PrintItemId;
 						returnValue = (identifier == titlePageId);
 					}
 					else

@@ -9,8 +9,9 @@ using CoDIA.Infrastructure.DesignByContract;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Services.FunctionItems;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.FunctionItems;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
+using OneClickPrintCatalogService = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
+using OneClickPrintService = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
 
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers

@@ -5,6 +5,7 @@ using CoDIA.Frameworks.DeviceApplicationModules.DeviceApplicationModuleBuilder.I
 using CoDIA.Frameworks.DeviceApplicationModules.DeviceApplicationModuleBuilder.Interfaces.Attributes;
 using CoDIA.Infrastructure;
 using CoDIA.Infrastructure.AsynchronousExecution;
+using CoDIA.Infrastructure.AsynchronousExecution.Implementation;
 using CoDIA.Infrastructure.DesignByContract;
 using CoDIA.Infrastructure.Exceptions;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers;
@@ -66,19 +67,47 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Ports
     [SynchronousExecutionAllowed]
     private void Sequence_WaitUntilModuleIsReadyForClosing(SequenceContext context)
     {
-      Sequence_BeginBody(context);
-      DbC.Require(this, closingRequestId != CoRoutine.UndefinedRequestIdentifier, "No Closing request id");
-      while (ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.CurrentStateID != 0 ||
+      if (context == null) context = new SequenceContext();
+      if (context.IsDisposed()) throw new ObjectDisposedException("SequenceContext", "Sequence execution is already finished and SequenceContext object is disposed. Re-create the SequenceContext object or set it to null to start sequence again.");
+
+      context.ContextInformation.SequenceFunction = new SequenceFunction(Sequence_WaitUntilModuleIsReadyForClosing_Proxy);
+      CoRoutine.ExecuteSequence(context, new object[0]);
+    }
+
+    [SequenceImplementationFound]
+    [SynchronousExecutionAllowed]
+    private void Sequence_WaitUntilModuleIsReadyForClosing_Proxy(SequenceContext context)
+    {
+      Sequence_WaitUntilModuleIsReadyForClosing_Impl(context);
+    }
+
+    [SynchronousExecutionAllowed]
+    private void Sequence_WaitUntilModuleIsReadyForClosing_Impl(SequenceContext context)
+    {
+      if (context.ExecutionPosition < 0) throw new ExecutionNotStartedException();
+      if (context.ExecutionPosition > 1) throw new ExecutionFinishedException();
+      context.ExecutionState = SequenceContext.SequenceExecutionState.Running;
+
+      bool responsePending = context.ExecutionPosition == 1;
+      if (!responsePending)
+      {
+        DbC.Require(this, closingRequestId != CoRoutine.UndefinedRequestIdentifier, "No Closing request id");
+      }
+      while (responsePending || ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.CurrentStateID != 0 ||
           initializing)
       {
-        string currentStateName = ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.StateIdToString(ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.CurrentStateID);
-        ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.WaitForClosingRequestId = context.RequestIdentifier;
-        Sequence_Yield();
-        Sequence_WaitForResponse1();
-        Sequence_BreakAfterYield();
+        if (!responsePending)
+        {
+          string currentStateName = ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.StateIdToString(ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.CurrentStateID);
+          ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.WaitForClosingRequestId = context.RequestIdentifier;
+          context.Yield();
+          if (context.WaitForResponse(1)) return;
+          context.BreakAfterYield = true;
+        }
+        responsePending = false;
       }
       StatemachineContribution.ModuleDeactivateResponse(closingRequestId, CoDIAException.Success);
-      Sequence_EndBody();
+      context.ExecutionState = SequenceContext.SequenceExecutionState.Finished;
     }
 
     private void InitializationStateMachine_InitializationFinished(object sender, EventArgs args)

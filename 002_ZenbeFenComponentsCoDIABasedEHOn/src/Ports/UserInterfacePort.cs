@@ -1,6 +1,7 @@
 using CoDIA.BasicDataTypes;
 using CoDIA.Infrastructure;
 using CoDIA.Infrastructure.AsynchronousExecution;
+using CoDIA.Infrastructure.AsynchronousExecution.Implementation;
 using CoDIA.Infrastructure.DesignByContract;
 using CoDIA.Infrastructure.Exceptions;
 using CoDIA.Services.AbstractService;
@@ -67,15 +68,35 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Ports
 
     protected override void Sequence_DeactivatePort(SequenceContext context)
     {
-      Sequence_BeginBody(context);
-      if (functionExecutionServer != null)
+      if (context == null) context = new SequenceContext();
+      if (context.IsDisposed()) throw new System.ObjectDisposedException("SequenceContext", "Sequence execution is already finished and SequenceContext object is disposed. Re-create the SequenceContext object or set it to null to start sequence again.");
+
+      context.ContextInformation.SequenceFunction = new SequenceFunction(Sequence_DeactivatePort_Proxy);
+      CoRoutine.ExecuteSequence(context, new object[0]);
+    }
+
+    [SequenceImplementationFound]
+    [SynchronousExecutionAllowed]
+    private void Sequence_DeactivatePort_Proxy(SequenceContext context)
+    {
+      Sequence_DeactivatePort_Impl(context);
+    }
+
+    [SynchronousExecutionAllowed]
+    private void Sequence_DeactivatePort_Impl(SequenceContext context)
+    {
+      if (context.ExecutionPosition < 0) throw new ExecutionNotStartedException();
+      if (context.ExecutionPosition > 1) throw new ExecutionFinishedException();
+      context.ExecutionState = SequenceContext.SequenceExecutionState.Running;
+
+      if (context.ExecutionPosition == 0 && functionExecutionServer != null)
       {
         functionExecutionServer.Sequence_ShutDown(context.NewChild());
-        Sequence_Yield();
-        Sequence_WaitForResponse1();
-        Sequence_BreakAfterYield();
+        context.Yield();
+        if (context.WaitForResponse(1)) return;
+        context.BreakAfterYield = true;
       }
-      Sequence_EndBody();
+      context.ExecutionState = SequenceContext.SequenceExecutionState.Finished;
     }
 
   }

@@ -17,11 +17,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.PrintEngine
             DbC.RequireParameterNotNull(this, documentPrintContext);
             DbC.RequireParameterNotNull(this, pageBounds);
 
-            stream = new MemoryStream();
-            
-            metafile = new Metafile(stream, new IntPtr(documentPrintContext.Handle), pageBounds, MetafileFrameUnit.Millimeter);
-
-            this.pageGraphics = Graphics.FromImage(metafile);
+            // libgdiplus records nothing into a Metafile, so the page is drawn straight onto the printer page.
+            this.pageGraphics = documentPrintContext.PrinterDirectGraphics;
             defaultClipRegion = PageGraphics.VisibleClipBounds;
 
             this.documentPrintContext = documentPrintContext;
@@ -46,16 +43,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.PrintEngine
         {
             DbC.Assert(this, PageGraphics != null, "Page is already closed and must be initalized with Init call.");
 
-            PageGraphics.Flush(FlushIntention.Sync);
-            PageGraphics.Dispose();
-
-            Point copyDestPoint = new Point(0, 0);
-
-            documentPrintContext.PrinterDirectGraphics.DrawImageUnscaled(metafile, copyDestPoint);
             documentPrintContext.PrinterDirectGraphics.Flush(FlushIntention.Sync);
-
-            metafile.Dispose();
-            stream.Close();
         }
 
 

@@ -3,6 +3,7 @@ using CoDIA.Infrastructure;
 using CoDIA.Infrastructure.DesignByContract;
 using CoDIA.Infrastructure.Exceptions;
 using CoDIA.Infrastructure.AsynchronousExecution;
+using CoDIA.Infrastructure.AsynchronousExecution.Implementation;
 using CoDIA.Infrastructure.ExceptionHandling;
 using CoDIA.Services.Application.UserInteraction.FunctionExecutionService;
 using CoDIA.Services.Implementation;
@@ -174,6 +175,46 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Services
         {
             DbC.RequireParameterNotNull(this, client);
             this.client.ProgressNotification(functionHandle, text, percent);
+        }
+
+        /// <summary>
+        /// shuts the service down: no function is accepted any more; waits until the running functions are finished
+        /// </summary>
+        internal void Sequence_ShutDown(SequenceContext context)
+        {
+            if (context == null) context = new SequenceContext();
+            if (context.IsDisposed()) throw new System.ObjectDisposedException("SequenceContext", "Sequence execution is already finished and SequenceContext object is disposed. Re-create the SequenceContext object or set it to null to start sequence again.");
+
+            context.ContextInformation.SequenceFunction = new SequenceFunction(Sequence_ShutDown_Proxy);
+            CoRoutine.ExecuteSequence(context, new object[0]);
+        }
+
+        [SequenceImplementationFound]
+        [SynchronousExecutionAllowed]
+        private void Sequence_ShutDown_Proxy(SequenceContext context)
+        {
+            Sequence_ShutDown_Impl(context);
+        }
+
+        [SynchronousExecutionAllowed]
+        private void Sequence_ShutDown_Impl(SequenceContext context)
+        {
+            if (context.ExecutionPosition < 0) throw new ExecutionNotStartedException();
+            if (context.ExecutionPosition > 1) throw new ExecutionFinishedException();
+            context.ExecutionState = SequenceContext.SequenceExecutionState.Running;
+
+            if (context.ExecutionPosition == 0)
+            {
+                shutDownDone = true;
+                if (isFunctionRunning > 0)
+                {
+                    continueShutDownId = context.RequestIdentifier;
+                    context.Yield();
+                    if (context.WaitForResponse(1)) return;
+                    context.BreakAfterYield = true;
+                }
+            }
+            context.ExecutionState = SequenceContext.SequenceExecutionState.Finished;
         }
 
         /// <summary>

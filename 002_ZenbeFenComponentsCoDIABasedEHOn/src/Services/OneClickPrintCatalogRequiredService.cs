@@ -5,6 +5,7 @@ using CoDIA.Infrastructure.DesignByContract;
 using CoDIA.Infrastructure.Exceptions;
 using CoDIA.Services.Implementation;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines;
+using StateMachineSignals = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.StateMachineSignals;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
@@ -104,6 +105,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Services
     #region Port specific data
 
     public int PortId { get; private set; }
+
+    /// <summary>
+    /// Name of the module this service belongs to.
+    /// </summary>
+    public string LocalModuleName { get { return ModuleProperties.ModuleName; } }
     
     #endregion
 

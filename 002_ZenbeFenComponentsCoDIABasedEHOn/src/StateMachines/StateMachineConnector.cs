@@ -1,6 +1,7 @@
 using CoDIA.Infrastructure.DesignByContract;
 using CoDIA.Infrastructure.AsynchronousExecution;
 using Sanford.Threading;
+using SanfordStateMachine;
 
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.MainStateMachine;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.InitializationStateMachine;
@@ -22,21 +23,21 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines
         /// <summary>
         /// see <see cref="MainStateMachine"/>
         /// </summary>
-        private readonly MainStateMachine mainStateMachine;
+        private readonly MainStateMachine.MainStateMachine mainStateMachine;
 
         /// <summary>
         /// see <see cref="InitializationStateMachine"/>
         /// </summary>
-        private readonly InitializationStateMachine initializationStateMachine;
+        private readonly InitializationStateMachine.InitializationStateMachine initializationStateMachine;
 
         /// <summary>
         /// see <see cref="PrintStateMachine"/>
         /// </summary>
-        private readonly PrintStateMachine printStateMachine;
+        private readonly PrintStateMachine.PrintStateMachine printStateMachine;
 
         #region Connector Constructors
 
-        internal StateMachineConnector(MainStateMachine mainStateMachine, InitializationStateMachine initStateMachine, PrintStateMachine printStateMachine)
+        internal StateMachineConnector(MainStateMachine.MainStateMachine mainStateMachine, InitializationStateMachine.InitializationStateMachine initStateMachine, PrintStateMachine.PrintStateMachine printStateMachine)
         {
             DbC.RequireParameterNotNull(this, mainStateMachine);
             DbC.RequireParameterNotNull(this, initStateMachine);
@@ -54,7 +55,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines
         /// <summary>
         /// Read only access to the main state machine.
         /// </summary>
-        public MainStateMachine MainStateMachine
+        public MainStateMachine.MainStateMachine MainStateMachine
         {
             get { return mainStateMachine; }
         }
@@ -62,7 +63,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines
         /// <summary>
         /// Read only access to the initialization state machine.
         /// </summary>
-        public InitializationStateMachine InitializationStateMachine
+        public InitializationStateMachine.InitializationStateMachine InitializationStateMachine
         {
             get { return initializationStateMachine; }
         }
@@ -70,7 +71,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines
         /// <summary>
         /// Read only access to the print state machine.
         /// </summary>
-        public PrintStateMachine PrintStateMachine
+        public PrintStateMachine.PrintStateMachine PrintStateMachine
         {
             get { return printStateMachine; }
         }
@@ -117,12 +118,6 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines
 
         #region Interface Methods
 
-        internal enum StateMachineType
-        {
-            MainStateMachine,
-            InitializationStateMachine,
-            PrintStateMachine
-        }
 
         internal void SendSignalToStateMachine(StateMachineType stateMachine, int signalIdentifier, object sender, SignalBase signal, params object[] args)
         {

@@ -1,7 +1,6 @@
 using CoDIA.Infrastructure.Localization;
 using CoDIA.Infrastructure.Text;
 using CoDIA.Infrastructure.DesignByContract;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers.UIWorkflow;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers.Configuration
 {

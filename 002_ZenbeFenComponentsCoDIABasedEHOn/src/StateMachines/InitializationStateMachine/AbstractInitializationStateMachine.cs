@@ -1,4 +1,5 @@
 using Sanford.StateMachineToolkit;
+using SanfordStateMachine;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.InitializationStateMachine
 {

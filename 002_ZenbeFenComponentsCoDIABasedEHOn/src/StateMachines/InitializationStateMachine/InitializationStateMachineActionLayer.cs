@@ -13,11 +13,11 @@ using CoDIA.Infrastructure.Logging;
 
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.StateMachineSignals;
+using SanfordStateMachine;
 
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintSettingsService;
 using OneClickPrintCatalogService = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 
 using CoDIA.Services.Infrastructure.Base.ServiceProvider;
@@ -274,7 +274,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
 					}
 					resumePosition = 0;
 					isSuccessful = context.ExecutionResult.Result.IsSuccessful();
-					if (isSuccessful)
+					if (!isSuccessful)
 					{
 						result = context.ExecutionResult.Result.ResponseCode;
 					}
@@ -1276,13 +1276,14 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
 				{
 					index = 0;
 				}
-				while (resumePosition == 2 || index < moduleLifetimeManager.OneClickPrintCatalogRequiredService.Length)
+				// both services of each module: the print service at even, the catalog service at odd indexes
+				while (resumePosition == 2 || index < 2 * moduleLifetimeManager.OneClickPrintCatalogRequiredService.Length)
 				{
 					if (resumePosition == 0)
 					{
-						port = moduleLifetimeManager.OneClickPrintCatalogRequiredService[index].PortId;
-						portAlias = configurationManager[index].PortAliasName;
-						this.applicationServer.ReleaseServiceRequest(context.RequestIdentifier, port, "OneClickPrint.Manager", portAlias, typeof(IOneClickPrintServer));
+						port = moduleLifetimeManager.OneClickPrintCatalogRequiredService[index / 2].PortId;
+						portAlias = configurationManager[index / 2].PortAliasName;
+						this.applicationServer.ReleaseServiceRequest(context.RequestIdentifier, port, "OneClickPrint.Manager", portAlias, index % 2 == 0 ? typeof(IOneClickPrintServer) : typeof(IOneClickPrintCatalogServer));
 						context.Yield();
 						if (context.WaitForResponse(2))
 						{
@@ -1295,7 +1296,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
 					isSuccessful1 = !context.ExecutionResult.Result.IsSuccessful();
 					if (isSuccessful1)
 					{
-						Log.Error(this, "Error during releasing services of module " + moduleLifetimeManager.OneClickPrintCatalogRequiredService[index].LocalModuleName, context.ExecutionResult.Result.ResponseCode);
+						Log.Error(this, "Error during releasing services of module " + moduleLifetimeManager.OneClickPrintCatalogRequiredService[index / 2].LocalModuleName, context.ExecutionResult.Result.ResponseCode);
 					}
 					index++;
 				}

@@ -1,6 +1,7 @@
 using System;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.StateMachineSignals;
 using Sanford.StateMachineToolkit;
+using SanfordStateMachine;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.MainStateMachine
 {

@@ -2,6 +2,7 @@ using CoDIA.Infrastructure.AsynchronousExecution;
 using CoDIA.Infrastructure.DesignByContract;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.StateMachineSignals;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers;
+using SanfordStateMachine;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.MainStateMachine
 {
@@ -33,6 +34,23 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
         {
             this.actionLayer.ProcessCancel(args);
         }
+
+        protected override void ContinueSequenceExecution(object[] args)
+        {
+            CoRoutine.ContinueSequence((args[0] as SignalContainer).SignalIdentifier);
+        }
+
+        // Nothing sends the following signals: ApplyChanges, ResetStatus and SelectPrinter are served by the catalog
+        // service and the FunctionExecutionProvidedService, progress by the ProgressManager.
+        protected override void ProcessApplyChanges(object[] args) { }
+
+        protected override void ProcessResetStatus(object[] args) { }
+
+        protected override void ProcessSelectPrinter(object[] args) { }
+
+        protected override void ProcessTotalProgress(object[] args) { }
+
+        protected override void ProcessProgress(object[] args) { }
 
         #endregion
 

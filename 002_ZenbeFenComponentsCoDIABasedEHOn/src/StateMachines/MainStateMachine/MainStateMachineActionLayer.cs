@@ -7,6 +7,7 @@ using CoDIA.Services.Application.UserInteraction.FunctionExecutionService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Services.FunctionItems;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.StateMachineSignals;
+using SanfordStateMachine;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.FunctionExecutionService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 using CoDIA.Infrastructure.DesignByContract;

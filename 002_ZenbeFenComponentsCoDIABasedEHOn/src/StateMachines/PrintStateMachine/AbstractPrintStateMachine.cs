@@ -1,5 +1,6 @@
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.StateMachineSignals;
 using Sanford.StateMachineToolkit;
+using SanfordStateMachine;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.PrintStateMachine
 {

@@ -7,6 +7,7 @@ using CoDIA.Infrastructure.Exceptions;
 using CoDIA.Infrastructure.AsynchronousExecution;
 using CoDIA.Infrastructure.AsynchronousExecution.Implementation;
 using CoDIA.Services.Application.UserInteraction.FunctionExecutionService;
+using SanfordStateMachine;
 
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
@@ -193,6 +194,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
                     // execution position 1
                     case 1:
                         boo_2 = cancelState == CancelState.Canceled;
+                        this.cancelState = CancelState.No;
                         if (boo_2)
                         {
                             this.moduleLifetimeManager.PrintEngine.CancelSaveAsPDF();
@@ -335,10 +337,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
                 boo_8 = (Boolean)context.PopObject();
                 boo_7 = (Boolean)context.PopObject();
                 boo_6 = (Boolean)context.PopObject();
-                printStatus_ = (OneClickPrintCatalogService.PrintStatus)context.PopObject();
                 boo_5 = (Boolean)context.PopObject();
+                printStatus_ = (OneClickPrintCatalogService.PrintStatus)context.PopObject();
                 boo_4 = (Boolean)context.PopObject();
                 boo_3 = (Boolean)context.PopObject();
+                boo_2 = (Boolean)context.PopObject();
                 oneClickPrintConfiguration_ = (OneClickPrintConfiguration)context.PopObject();
                 int_4 = (Int32)context.PopObject();
                 oneClickPrintItem_array_1 = (OneClickPrintCatalogService.OneClickPrintItem[])context.PopObject();
@@ -624,9 +627,12 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
                         // end print
                         this.moduleLifetimeManager.PrintEngine.EndPrintDocument(cancelState == CancelState.Canceled, !context.ExecutionResult.IsSuccessful());
 
-                        // end of print
+                        // end of print (a SavePDF around it reads the cancel state first)
                         this.printingModule = -1;
-                        this.cancelState = CancelState.No;
+                        if (boo_0)
+                        {
+                            this.cancelState = CancelState.No;
+                        }
 
                         // send a response, in case of this was a call with ResponseNotRequired flag
                         boo_17 = signalContainer_ != null;
@@ -1327,6 +1333,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
                         boo_2 = this.printingHandle != null && this.printingItem != null && this.printingModule != (-1);
                         if (!boo_2)
                         {
+                            if (this.printingItem == null)
+                            {
+                                // no item is being printed: nothing to wait for
+                                this.cancelState = CancelState.Canceled;
+                            }
                             step = StepFinish;
                             break;
                         }

@@ -12,7 +12,6 @@ using SanfordStateMachine.Interfaces;
 
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.StateMachineSignals;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.StateMachines.OneClickPrintCatalog;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using PrintDocumentProvider;
 
