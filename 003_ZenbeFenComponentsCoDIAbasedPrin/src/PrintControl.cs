@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl;
-using ZenbeFen.Frameworks.GenericUI.GenericInterfaces.TextProvider;
 using ZenbeFen.PrintUtility.DataAquisition;
 using ZenbeFen.PrintUtility.Transformation;
 using ZenbeFen.PrintUtility.Transformation.Converter;

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using ZenbeFen.Frameworks.GenericUI.GenericInterfaces.TextProvider;
 
 
 namespace ZenbeFen.Components.CoDIAbased.PrintControl.Configuration
