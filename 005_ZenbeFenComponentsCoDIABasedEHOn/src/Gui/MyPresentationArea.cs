@@ -34,9 +34,9 @@ using ZenbeFen.Frameworks.GenericUI.Presentation.Controls;
 using ZenbeFen.Frameworks.GenericUI.Presentation.Messages;
 
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.UserInterface;
-using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.ServiceMessages;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.GuiControls;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
+using OneClickPrintService = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
 
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui

@@ -15,6 +15,7 @@ using System.Windows.Forms;
 using CoDIA.Infrastructure.Localization;
 using CoDIA.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
+using OneClickPrintCatalogService = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 using DevExpress.XtraEditors;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.GuiControls {
@@ -251,8 +252,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.GuiControls {
         protected override void OnSizeChanged(EventArgs e) {
             if (!DesignMode && this.IsHandleCreated) {
                 if (onSizeChangedMethod == null) {
+                    // A lambda, not a delegate over base.OnSizeChanged: Mono's DynamicInvoke calls
+                    // such a delegate virtually, which would post this override again forever.
                     onSizeChangedMethod =
-                        new onSizeChangedDelegate(base.OnSizeChanged);
+                        e2 => base.OnSizeChanged(e2);
                 }
                 this.BeginInvoke(onSizeChangedMethod, new Object[] { e });
             } else {

@@ -14,12 +14,13 @@ using CoDIA.Infrastructure;
 using CoDIA.Infrastructure.DesignByContract;
 using CoDIA.Infrastructure.Localization;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
+using OneClickPrintService = ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
 
 namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.GuiControls {
 	/// <summary>
 	/// Summary description for ProgressControl.
 	/// </summary>
-	class ProgressControl : OcpUserControl {
+	class PrinterAndProgressArea : OcpUserControl {
     /// <summary>
     /// This stays null until InitializeLocalization runs, and SetSubProgress checks it only when it
     /// has a message to translate.
@@ -32,7 +33,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.GuiControls {
 
     private System.ComponentModel.Container components = null;
 
-    public ProgressControl() {
+    public PrinterAndProgressArea() {
       // This call is required by the Windows.Forms Designer.
       InitializeComponent();
 
