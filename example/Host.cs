@@ -1,6 +1,8 @@
+using System;
 using System.Collections;
 using System.Reflection;
 using System.Xml;
+using CoDIA.Frameworks.DeviceApplicationModules.BasicBaseModules;
 using CoDIA.Infrastructure.Localization;
 using CoDIA.Runtime;
 
@@ -23,7 +25,16 @@ namespace OneClickPrint.Example
                         ? (object)new LocalizedString(module.GetAttribute("name"), entry.GetAttribute("id"), entry.GetAttribute("guid"), entry.GetAttribute("value"), null)
                         : entry.GetAttribute("value");
                 }
-                server.AddModule(module.GetAttribute("name"), module.GetAttribute("type"), Assembly.Load(module.GetAttribute("assembly")), config);
+                if (module.HasAttribute("class"))
+                {
+                    // a module the host makes itself, e.g. the device model: its main port class by type name
+                    var mainPort = (MainPortBase)Activator.CreateInstance(Type.GetType(module.GetAttribute("class"), true));
+                    server.AddModule(module.GetAttribute("name"), module.GetAttribute("type"), mainPort, config);
+                }
+                else
+                {
+                    server.AddModule(module.GetAttribute("name"), module.GetAttribute("type"), Assembly.Load(module.GetAttribute("assembly")), config);
+                }
             }
             foreach (XmlElement connection in document.SelectNodes("/ApplicationServer/Connection"))
             {

@@ -16,6 +16,9 @@ namespace OneClickPrint.Example
             Application.EnableVisualStyles();
             var window = new Form { Text = "OneClickPrint", Width = 800, Height = 600 };
             window.Controls.Add(new Label { Dock = DockStyle.Top, Height = 60, Text = "Modules running: " + string.Join(", ", server.Modules.Select(m => m.Name)) });
+            PluginHost.AddPrintControl(window, server, out ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl.Plugin plugin);
+            plugin.ErrorMessageShown += (sender, message) => window.BeginInvoke((Action)(() => MessageBox.Show(window, message, window.Text)));
+            GuiHost.AddPresentationArea(window, server);
             window.FormClosed += (sender, e) => server.Stop();
             Application.Run(window);
         }

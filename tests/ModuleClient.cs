@@ -21,9 +21,9 @@ namespace OneClickPrint.Tests
         public ApplicationServer Server;
         private int lastRequest;
 
-        public static ModuleClient Connect(string alias)
+        public static ModuleClient Connect(string alias, string configurationFile = "ApplicationServerConf.xml")
         {
-            var client = new ModuleClient { Server = Host.Start("ApplicationServerConf.xml") };
+            var client = new ModuleClient { Server = Host.Start(configurationFile) };
             int port = client.Server.OpenPort("OneClickPrint.Manager", alias);
             client.Catalog = (IOneClickPrintCatalogServer)client.Server.GetService(port, typeof(IOneClickPrintCatalogServer), client);
             client.Print = (IOneClickPrintServer)client.Server.GetService(port, typeof(IOneClickPrintServer), client);
