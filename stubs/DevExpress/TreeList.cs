@@ -281,13 +281,16 @@ namespace DevExpress.XtraTreeList
 			}
 		}
 
-		/// <summary>Left edges of the columns and, last, the right edge of the last column.</summary>
+		/// <summary>Left edges of the columns and, last, the right edge of the last column: the columns share the
+		/// width in proportion to their widths (the control's default auto width).</summary>
 		private int[] ColumnEdges()
 		{
 			int[] edges = new int[Columns.Count + 1];
 			edges[0] = Left0;
+			int total = 0;
+			for (int i = 0; i < Columns.Count; i++) total += Math.Max(Columns[i].MinWidth, Columns[i].Width);
 			for (int i = 0; i < Columns.Count; i++)
-				edges[i + 1] = edges[i] + Math.Max(Columns[i].MinWidth, Columns[i].Width);
+				edges[i + 1] = edges[i] + Math.Max(Columns[i].MinWidth, Columns[i].Width * Math.Max(0, ContentWidth - Left0) / Math.Max(1, total));
 			if (Columns.Count > 0)
 				edges[Columns.Count] = Math.Max(edges[Columns.Count], ContentWidth);
 			return edges;
