@@ -102,8 +102,8 @@ namespace OneClickPrint.Tests
 
         private CheckBox Check(string name) { return (CheckBox)Field(((DocumentSettings)Area("DocumentSettingsCommon")).ConfigurationControl, name); }
 
-        /// <summary>Clicks a check box of the common settings (they are created disabled, so the click is raised directly).</summary>
-        private void ClickCheck(string name) { Ui(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Check(name), new object[] { EventArgs.Empty })); }
+        /// <summary>Clicks an enabled check box of the common settings.</summary>
+        private void ClickCheck(string name) { Assert.True(Ui(() => Check(name).Enabled)); Ui(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Check(name), new object[] { EventArgs.Empty })); }
 
         #endregion
 

@@ -172,6 +172,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.GuiControls {
         public void Initialize(PrintItemNode node) {
             lock (this) {
                 _node = node;
+                _color.Enabled = _orientation.Enabled = true;
                 UpdateConfiguration(node.Configuration);
             }
         }
