@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using CoDIA.BasicDataTypes;
 using CoDIA.Infrastructure.Localization;
 using CoDIA.Runtime;
 using Microsoft.Win32;
@@ -24,10 +23,7 @@ namespace OneClickPrint.Example
         public static PrintControl AddPrintControl(Form window, ApplicationServer server, out Plugin plugin)
         {
             var info = new PluginInfo { Label = "Export device data", Helptext = "Saves the device's values as an HTML or PDF file." };
-            var values = new HostValues(DeviceModelValues.Open(server));
-            values.Set("EnvironmentInformation.ModalDialogsAllowed", new BooleanValue(true));
-            values.Set("PrintControl.ButtonImage.Path", new LocalizedImageValue(new LocalizedImage("PrintControl", "ExportIcon")));
-            plugin = new Plugin(info, "en", DeviceTypeRootPath, new ResourceManager(), values);
+            plugin = new Plugin(info, "en", DeviceTypeRootPath, new ResourceManager(), DeviceModelValues.Open(server));
             var control = new PrintControl();
             var panel = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             panel.Controls.Add(control);

@@ -50,7 +50,10 @@ namespace OneClickPrint.Tests
         /// <summary>Values of the device data file that the example's data template reads.</summary>
         private static readonly string[] DeviceValues = { "Device tag", "FT-4711-A", "K1234567890", "Process temperature", "23.456", "°C", "Line pressure", "1.0132", "mbar" };
 
-        private void SetHostValue(string reference, bool value) { ((HostValues)plugin.Values).Set(reference, new CoDIA.BasicDataTypes.BooleanValue(value)); }
+        private void SetDeviceValue(string reference, bool value)
+        {
+            ((CoDIA.DeviceModel.DeviceModelMainPort)server.Modules.Single(m => m.ComponentType == "t_DeviceModel").MainPort).SetValue(reference, new CoDIA.BasicDataTypes.BooleanValue(value));
+        }
 
         private T Ui<T>(Func<T> read) { return (T)window.Invoke(read); }
 
@@ -91,9 +94,9 @@ namespace OneClickPrint.Tests
             Assert.True(Ui(() => control.Visible && control.Enabled));
             Assert.Empty(plugin.ErrorMessages);
 
-            SetHostValue("EnvironmentInformation.ModalDialogsAllowed", false);
+            SetDeviceValue("EnvironmentInformation.ModalDialogsAllowed", false);
             Until(() => !control.Enabled);
-            SetHostValue("EnvironmentInformation.ModalDialogsAllowed", true);
+            SetDeviceValue("EnvironmentInformation.ModalDialogsAllowed", true);
             Until(() => control.Enabled);
 
             Ui(() => plugin.PluginInfo.Visible = false);

@@ -1,5 +1,6 @@
 // Stand-in for the host's device model (component t_DeviceModel): a module that serves a device's EDD dataset – menus,
-// variables and their fields, communication information – from a device data file (DeviceModel/device.xml), through
+// variables and their fields, communication information, plain values (e.g. EnvironmentInformation.ModalDialogsAllowed,
+// the PrintControl's button image) – from a device data file (DeviceModel/device.xml), through
 // the ports the OneClickPrint modules require: PORT_ONLINEPRINT and PORT_DIRECTOFFLINEDATA (DataAccess and base
 // subscription) and PORT_EXTENDEDCOMMUNICATION (transaction management and parameter block data transfer).
 // Answers go to the clients the modules hand over, as a CoDIA module answers.
@@ -37,6 +38,7 @@ namespace CoDIA.DeviceModel
         public const string ConnectionStateItem = "CS.HI.230.2083812/CommunicationInformation_ConnectionState_T";
 
         private readonly Dictionary<string, XElement> objects = new Dictionary<string, XElement>();
+        private readonly Dictionary<string, CoDIAValue> values = new Dictionary<string, CoDIAValue>();
         private readonly List<Tuple<int, IBaseSubscriptionClient, DataReference[]>> subscriptions = new List<Tuple<int, IBaseSubscriptionClient, DataReference[]>>();
         private readonly List<Action> heldReads = new List<Action>();
         private int readsBeforeHold = -1;
@@ -60,6 +62,8 @@ namespace CoDIA.DeviceModel
             {
                 objects[(string)element.Attribute("path")] = element;
             }
+            foreach (XElement value in device.Elements("Boolean")) values[(string)value.Attribute("path")] = new BooleanValue((bool)value.Attribute("value"));
+            foreach (XElement value in device.Elements("Image")) values[(string)value.Attribute("path")] = new LocalizedImageValue(new LocalizedImage((string)value.Attribute("namespace"), (string)value.Attribute("id")));
         }
 
         protected override void InitializeServicesRequest(RequiredServices requiredServices) { InitializeServicesResponse(); }
@@ -88,6 +92,16 @@ namespace CoDIA.DeviceModel
             });
         }
 
+        /// <summary>A plain value changes: its subscribers are told.</summary>
+        public void SetValue(string reference, CoDIAValue value)
+        {
+            CoDIAThread.Invoke(() =>
+            {
+                values[reference] = value;
+                foreach (var subscription in subscriptions.Where(s => s.Item3.Any(r => r.DataObjectReference.ToString() == reference)).ToArray()) Publish(subscription, true);
+            });
+        }
+
         internal void Read(int requestId, DataReference[] references, IDataAccessClient client)
         {
             Requests.Add("Read " + string.Join(", ", references.Select(r => r.DataObjectReference.ToString())));
@@ -108,12 +122,13 @@ namespace CoDIA.DeviceModel
             return value == null ? null : new ReadResponseData(value.Item1, reference.ClientReference, value.Item2);
         }
 
-        /// <summary>The value of an object, of a field of an object, or of a communication item; null if there is none.</summary>
+        /// <summary>The value of an object, of a field of an object, of a communication item or a plain value; null if there is none.</summary>
         private Tuple<CoDIAValue, DataObjectFlagsValue> Value(string path)
         {
             var flags = new DataObjectFlagsValue(true, false);
             if (path == CommunicationEnabledPath || path == CommunicationEnabledItem) return Tuple.Create<CoDIAValue, DataObjectFlagsValue>(new BooleanValue(CommunicationEnabled), flags);
             if (path == ConnectionStateItem) return Tuple.Create<CoDIAValue, DataObjectFlagsValue>(new ConnectionStateValue(ConnectionState), flags);
+            if (values.ContainsKey(path)) return Tuple.Create(values[path], flags);
 
             XElement element;
             if (objects.TryGetValue(path, out element)) return Tuple.Create(Object(element, path), Flags(element));

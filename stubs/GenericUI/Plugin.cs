@@ -36,8 +36,6 @@ namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
         public PluginInfo PluginInfo { get; private set; }
         public string LanguageId { get; private set; }
         public string DeviceTypeRootPath { get; private set; }
-        /// <summary>Where the subscribed values come from.</summary>
-        public IDeviceValues Values { get { return values; } }
 
         public event SubscribedEventHandler OnSubscribed;
         public event UpdateEventHandler OnUpdate;
