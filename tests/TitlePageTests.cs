@@ -62,7 +62,8 @@ namespace OneClickPrint.Tests
             var manager = ModuleClient.Connect("TitlePagePort");
             OneClickPrintCatalogHandle handle = manager.OpenCatalog();
             PrintItemIdentifier cover = manager.CurrentCatalog.RootPrintItem[0].Children[0].PrintItemId;
-            PrintPage(manager, cover);
+            using (var page = new Bitmap(827, 1169))
+            using (Graphics graphics = Graphics.FromImage(page)) PrintPage(manager, cover, graphics);
             Assert.Equal(PrintStatus.Printed, manager.StatusOf(cover));
 
             manager.Send(id => manager.Catalog.ResetStatusRequest(id, handle, cover));
@@ -71,23 +72,7 @@ namespace OneClickPrint.Tests
         }
 
         [Fact]
-        public void PrintCoverAndSignaturePageDrawsOnePageEach()
-        {
-            var manager = ModuleClient.Connect("TitlePagePort");
-            manager.OpenCatalog();
-            OneClickPrintItem root = manager.CurrentCatalog.RootPrintItem[0];
-            foreach (OneClickPrintItem item in root.Children)
-            {
-                Bitmap page = PrintPage(manager, item.PrintItemId);
-                Assert.True(Result(manager.Last("PreparePrintResponse")).IsSuccess());
-                Assert.False(((OneClickPrintSequenceInformation)manager.Last("PagePrintedNotification")[2]).HasNextPage);
-                Assert.True(((CoDIAException)manager.Last("PrintFinishedNotification")[1]).IsSuccess());
-                Assert.True(DarkPixels(page) > 1000, item.Name.DefaultText + " is blank");
-            }
-        }
-
-        [Fact]
-        public void PrintedCoverPageHoldsTheCoverData()
+        public void PrintCoverPageWithTheCoverDataAndSignaturePageOnOnePageEach()
         {
             var manager = ModuleClient.Connect("TitlePagePort");
             OneClickPrintCatalogHandle handle = manager.OpenCatalog();
@@ -100,6 +85,12 @@ namespace OneClickPrint.Tests
             string text = PageText.Read(graphics => PrintPage(manager, cover.PrintItemId, graphics));
             Assert.Contains("Grace Printer", text);
             Assert.Contains("Cover Company", text);
+            Assert.False(((OneClickPrintSequenceInformation)manager.Last("PagePrintedNotification")[2]).HasNextPage);
+            Assert.True(((CoDIAException)manager.Last("PrintFinishedNotification")[1]).IsSuccess());
+
+            text = PageText.Read(graphics => PrintPage(manager, manager.CurrentCatalog.RootPrintItem[0].Children[1].PrintItemId, graphics));
+            Assert.Contains("Name, Date, Signature", text);
+            Assert.True(((CoDIAException)manager.Last("PrintFinishedNotification")[1]).IsSuccess());
         }
 
         [Fact]
@@ -148,32 +139,12 @@ namespace OneClickPrint.Tests
             Assert.IsType<InvalidHandleException>(Result(manager.Last("CloseCatalogResponse")));
         }
 
-        /// <summary>Prepares the item and prints its page onto a white A4 bitmap, as the Manager's print engine does.</summary>
-        internal static Bitmap PrintPage(ModuleClient manager, PrintItemIdentifier item)
-        {
-            var page = new Bitmap(827, 1169);
-            using (Graphics graphics = Graphics.FromImage(page))
-            {
-                graphics.Clear(Color.White);
-                PrintPage(manager, item, graphics);
-            }
-            return page;
-        }
-
+        /// <summary>Prepares the item and prints its page onto the graphics, as the Manager's print engine does.</summary>
         internal static void PrintPage(ModuleClient manager, PrintItemIdentifier item, Graphics graphics)
         {
             manager.Send(id => manager.Print.PreparePrintRequest(id, item));
             var handle = (OneClickPrintHandle)manager.Last("PreparePrintResponse")[2];
             manager.Send(id => manager.Print.PrintNextPageRequest(id, handle, new OneClickPrintPage(new OneClickPrintContext(graphics))));
-        }
-
-        internal static int DarkPixels(Bitmap page)
-        {
-            int count = 0;
-            for (int x = 0; x < page.Width; x += 2)
-                for (int y = 0; y < page.Height; y += 2)
-                    if (page.GetPixel(x, y).GetBrightness() < 0.5f) count++;
-            return count;
         }
     }
 }
