@@ -16,16 +16,14 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintServ
 namespace OneClickPrint.Tests
 {
     /// <summary>Acts as the GUI towards the Manager: opens its UserInterfacePort through the runtime and records what it answers.</summary>
-    public class GuiClient : IFunctionExecutionClient, IOneClickPrintCatalogClient
+    public class GuiClient : RecordingClient, IFunctionExecutionClient
     {
-        public readonly List<Tuple<string, object[]>> Calls = new List<Tuple<string, object[]>>();
         public ApplicationServer Server;
         public IFunctionExecutionServer Functions;
         public IOneClickPrintCatalogServer Catalog;
         public OneClickPrintCatalogHandle Handle;
         /// <summary>Runs on the CoDIA thread when a function's invocation is answered.</summary>
         public Action<FunctionInstanceHandle> OnInvoked;
-        private int lastRequest;
 
         public static GuiClient Connect(string configuration)
         {
@@ -46,15 +44,6 @@ namespace OneClickPrint.Tests
             gui.Handle = (OneClickPrintCatalogHandle)gui.Last("OpenCatalogResponse")[2];
             Assert.True(gui.WaitFinished(1).IsSuccess());
             return gui;
-        }
-
-        /// <summary>Sends a request with a new id and waits until all it set off has run.</summary>
-        public int Send(Action<int> request)
-        {
-            int id = ++lastRequest;
-            request(id);
-            Assert.True(CoDIAThread.WaitIdle(60000));
-            return id;
         }
 
         /// <summary>
@@ -80,10 +69,6 @@ namespace OneClickPrint.Tests
             return (CoDIAException)Last("FunctionFinishedNotification")[0];
         }
 
-        public object[] Last(string name) { lock (Calls) return Calls.Last(c => c.Item1 == name).Item2; }
-        public IEnumerable<object[]> All(string name) { lock (Calls) return Calls.Where(c => c.Item1 == name).Select(c => c.Item2).ToList(); }
-
-        public OneClickPrintCatalog CurrentCatalog { get { return (OneClickPrintCatalog)Last("PrintCatalogChangedNotification")[1]; } }
         public OneClickPrintItem Root { get { return CurrentCatalog.RootPrintItem.Single(); } }
 
         /// <summary>The item of the current catalog with the name, at any depth.</summary>
@@ -99,7 +84,7 @@ namespace OneClickPrint.Tests
         /// <summary>The last status notified for the item.</summary>
         public PrintStatus StatusOf(OneClickPrintItem item)
         {
-            return All("StatusChangedNotification").Select(a => (OneClickPrintStatus)a[1]).Last(s => s.PrintItemIdentifier == item.PrintItemId).Status;
+            return StatusOf(item.PrintItemId);
         }
 
         /// <summary>The last configuration notified for the item.</summary>
@@ -114,8 +99,6 @@ namespace OneClickPrint.Tests
             return (CoDIAException)Last("ApplyConfigurationResponse")[1];
         }
 
-        private void Record(string name, params object[] args) { lock (Calls) Calls.Add(Tuple.Create(name, args)); }
-
         public void InvokeFunctionResponse(int requestId, CoDIAException result, FunctionInstanceHandle handle)
         {
             Record("InvokeFunctionResponse", requestId, result, handle);
@@ -124,13 +107,5 @@ namespace OneClickPrint.Tests
         public void FunctionFinishedNotification(CoDIAException error, FunctionInstanceHandle handle, FunctionResult result) { Record("FunctionFinishedNotification", error, handle, result); }
         public void CancelResponse(int requestId, CoDIAException result, FunctionInstanceHandle handle) { Record("CancelResponse", requestId, result, handle); }
         public void ProgressNotification(FunctionInstanceHandle handle, LocalizedStringValue text, uint percent) { Record("FunctionProgressNotification", handle, text, percent); }
-        public void OpenCatalogResponse(int requestId, CoDIAException result, OneClickPrintCatalogHandle handle) { Record("OpenCatalogResponse", requestId, result, handle); }
-        public void CloseCatalogResponse(int requestId, CoDIAException result) { Record("CloseCatalogResponse", requestId, result); }
-        public void ResetStatusResponse(int requestId, CoDIAException result) { Record("ResetStatusResponse", requestId, result); }
-        public void ApplyConfigurationResponse(int requestId, CoDIAException result) { Record("ApplyConfigurationResponse", requestId, result); }
-        public void PrintCatalogChangedNotification(OneClickPrintCatalogHandle handle, OneClickPrintCatalog catalog) { Record("PrintCatalogChangedNotification", handle, catalog); }
-        public void StatusChangedNotification(OneClickPrintCatalogHandle handle, OneClickPrintStatus status) { Record("StatusChangedNotification", handle, status); }
-        public void ConfigurationChangedNotification(OneClickPrintCatalogHandle handle, PrintItemIdentifier id, OneClickPrintConfiguration configuration) { Record("ConfigurationChangedNotification", handle, id, configuration); }
-        public void ProgressNotification(OneClickPrintCatalogHandle handle, OneClickPrintProgressInformation progress) { Record("ProgressNotification", handle, progress); }
     }
 }
