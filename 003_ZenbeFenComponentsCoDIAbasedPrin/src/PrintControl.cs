@@ -302,6 +302,7 @@ namespace ZenbeFen.Components.CoDIAbased.PrintControl
                 if (OnDisconnected != null && _ObserverNumbers == 0)
                 {
                     Log.Debug(this, "Disconnect");
+                    _ObserverNumbers--; // raised once: the check Disconnect makes after the observers have stopped must not raise it again
                     OnDisconnected(this, null);
                 }
                 else
