@@ -127,7 +127,7 @@ namespace OneClickPrint.Tests
             Assert.True(gui.Invoke("Print").IsSuccess());
             Assert.Equal(PrintStatus.Done, gui.StatusOf(gui.Root));
             string coverJob = null;
-            for (int i = 0; i < 60 && coverJob == null; i++, Thread.Sleep(500))
+            for (int i = 0; i < 240 && coverJob == null; i++, Thread.Sleep(500))   // the queue converts one job after another
             {
                 coverJob = Directory.Exists(output) ? Directory.GetFiles(output, "*.pdf").Where(f => File.GetLastWriteTime(f) >= start)
                     .FirstOrDefault(f => Run("pdftotext", "\"" + f + "\" -").Contains(cover.User)) : null;
