@@ -19,11 +19,13 @@ namespace OneClickPrint.Example
         /// <summary>The PrintControl's init string: its configuration file in the device type's Resources folder.</summary>
         public const string PrintControlConfiguration = "PrintControl.xml";
 
-        /// <summary>Puts the PrintControl in a panel at the bottom of the window and connects it on the device model.</summary>
-        public static PrintControl AddPrintControl(Form window, ApplicationServer server, out Plugin plugin)
+        /// <summary>Puts the PrintControl in a panel at the bottom of the window and connects it on the device model;
+        /// the handler gets the plug-in's error messages, those raised while it connects too.</summary>
+        public static PrintControl AddPrintControl(Form window, ApplicationServer server, EventHandler<string> errorMessageShown, out Plugin plugin)
         {
             var info = new PluginInfo { Label = "Export device data", Helptext = "Saves the device's values as an HTML or PDF file." };
             plugin = new Plugin(info, "en", DeviceTypeRootPath, new ResourceManager(), DeviceModelValues.Open(server));
+            plugin.ErrorMessageShown += errorMessageShown;
             var control = new PrintControl();
             var panel = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             panel.Controls.Add(control);

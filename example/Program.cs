@@ -16,11 +16,24 @@ namespace OneClickPrint.Example
             Application.EnableVisualStyles();
             var window = new Form { Text = "OneClickPrint", Width = 800, Height = 600 };
             window.Controls.Add(new Label { Dock = DockStyle.Top, Height = 60, Text = "Modules running: " + string.Join(", ", server.Modules.Select(m => m.Name)) });
-            PluginHost.AddPrintControl(window, server, out ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl.Plugin plugin);
-            plugin.ErrorMessageShown += (sender, message) => window.BeginInvoke((Action)(() => MessageBox.Show(window, message, window.Text)));
+            PluginHost.AddPrintControl(window, server, (sender, message) => ShowMessage(window, message), out _);
             GuiHost.AddPresentationArea(window, server);
             window.FormClosed += (sender, e) => server.Stop();
             Application.Run(window);
+        }
+
+        /// <summary>Shows a message over the window; one that comes before the window has its handle is shown once it is shown.</summary>
+        private static void ShowMessage(Form window, string message)
+        {
+            Action show = () => MessageBox.Show(window, message, window.Text);
+            if (window.IsHandleCreated)
+            {
+                window.BeginInvoke(show);
+            }
+            else
+            {
+                window.Shown += (sender, e) => show();
+            }
         }
     }
 }

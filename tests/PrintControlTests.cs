@@ -36,7 +36,7 @@ namespace OneClickPrint.Tests
             shown.WaitOne();
             window = form;
             Plugin connected = null;
-            control = Ui(() => PluginHost.AddPrintControl(window, server, out connected));
+            control = Ui(() => PluginHost.AddPrintControl(window, server, null, out connected));
             plugin = connected;
         }
 
