@@ -251,6 +251,7 @@ namespace OneClickPrint.Tests
             object logic = Logic;
             Ui(() => window.Close());
             Assert.Equal(GuiState.Closed, Field(logic, "_currentState"));
+            Assert.True((bool)Field(logic, "_disposed"));   // the host disposed the GUI's port
             lock (finished) Assert.Equal(new[] { true }, finished);   // "Close" finished
             Assert.DoesNotContain(modulePorts, server.IsPortOpen);
         }

@@ -1,6 +1,6 @@
 // Stand-in for the CoDIA module model (main ports, dynamic ports, required and provided services, activation) and
-// for the host's application server that starts the configured modules and opens ports between them, written from
-// how the OneClickPrint modules call it. Calls between modules go through ServiceProxy onto the one CoDIA thread.
+// for the host's application server that starts the configured modules, opens ports between them and stops them,
+// written from how the OneClickPrint modules call it. Calls between modules go through ServiceProxy onto the one CoDIA thread.
 using global::System;
 using global::System.Collections;
 using global::System.Collections.Generic;
@@ -141,8 +141,12 @@ namespace CoDIA.Frameworks.DeviceApplicationModules.BasicBaseModules
 
         public MainPortBase MainPort { get; internal set; }
 
-        /// <summary>Ends the port; the default has nothing to wait for.</summary>
-        protected virtual void Sequence_DeactivatePort(SequenceContext context) { }
+        /// <summary>Ends the port; the default has nothing to wait for and ends at once.</summary>
+        protected virtual void Sequence_DeactivatePort(SequenceContext context)
+        {
+            context.ContextInformation.SequenceFunction = c => { };
+            CoRoutine.ExecuteSequence(context, new object[0]);
+        }
 
         internal void CallDeactivate(SequenceContext context) { Sequence_DeactivatePort(context); }
     }
@@ -245,13 +249,30 @@ namespace CoDIA.Runtime
             foreach (Module module in modules) ChangeState(module, true);
         }
 
-        /// <summary>Deactivates every module, last first.</summary>
+        /// <summary>Stops every module, last first: deactivates the module's open dynamic ports, waiting for each,
+        /// then the module, then disposes its ports.</summary>
         public void Stop()
         {
-            foreach (Module module in Enumerable.Reverse(modules)) ChangeState(module, false);
+            foreach (Module module in Enumerable.Reverse(modules))
+            {
+                DynamicPortBase[] open = null;
+                CoDIAThread.Invoke(() => open = ports.Values.Cast<DynamicPortBase>().Where(p => p.MainPort == module.MainPort).ToArray());
+                foreach (DynamicPortBase port in open) RunAndWait(c => port.CallDeactivate(c.NewChild()));
+                ChangeState(module, false);
+                CoDIAThread.Invoke(() =>
+                {
+                    foreach (PortBase port in open.Concat(new PortBase[] { module.MainPort })) port.BeginDispose(port.PortId);
+                });
+            }
         }
 
         private void ChangeState(Module module, bool activate)
+        {
+            RunAndWait(c => { if (!module.MainPort.StatemachineContribution.Raise(activate, c.RequestIdentifier)) CoRoutine.ContinueSequence(c.RequestIdentifier); });
+        }
+
+        /// <summary>Runs a sequence on the CoDIA thread that starts the step and waits until its context is continued.</summary>
+        private static void RunAndWait(Action<SequenceContext> step)
         {
             var done = new global::System.Threading.ManualResetEvent(false);
             CoDIAThread.Invoke(() =>
@@ -259,7 +280,7 @@ namespace CoDIA.Runtime
                 var context = new SequenceContext();
                 context.ContextInformation.SequenceFunction = c => { if (c.ExecutionPosition == 0 && c.WaitForResponse(1)) return; done.Set(); };
                 CoRoutine.ExecuteSequence(context, new object[0]);
-                if (!module.MainPort.StatemachineContribution.Raise(activate, context.RequestIdentifier)) CoRoutine.ContinueSequence(context.RequestIdentifier);
+                step(context);
             });
             done.WaitOne(30000);
         }
