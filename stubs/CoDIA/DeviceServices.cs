@@ -175,7 +175,6 @@ namespace CoDIA.Extension.Services.Application.Communication.ParameterBlockDataT
     {
         void UploadResponse(int requestId, CoDIAException result, BlockDataTransferHandle handle);
         void ProgressNotification(CoDIAException result, uint progress);
-        void AbortNotification(CoDIAException result, BlockDataTransferHandle handle);
     }
 }
 
@@ -187,10 +186,10 @@ namespace CoDIA.Extension.Services.Implementation.Application.Communication.Para
     public class ParameterBlockDataTransferClient : ServiceBase, IParameterBlockDataTransferClient
     {
         public event ProgressNotificationHandler ProgressNotification;
+        /// <summary>Kept for the callers that subscribe: the stand-in device never aborts a transfer.</summary>
         public event AbortNotificationHandler AbortNotification;
 
         public void UploadResponse(int requestId, CoDIAException result, BlockDataTransferHandle handle) { CoRoutine.ContinueSequence(requestId, result, handle); }
         void IParameterBlockDataTransferClient.ProgressNotification(CoDIAException result, uint progress) { ProgressNotification?.Invoke(result, progress); }
-        void IParameterBlockDataTransferClient.AbortNotification(CoDIAException result, BlockDataTransferHandle handle) { AbortNotification?.Invoke(result, handle); }
     }
 }

@@ -18,9 +18,6 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
         private static Thread thread;
         private static bool busy;
 
-        /// <summary>The last exception that escaped a queued call.</summary>
-        public static Exception LastException { get; set; }
-
         public static bool IsCurrent { get { return Thread.CurrentThread == thread; } }
 
         public static void Post(Action action)
@@ -79,7 +76,6 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
             try { action(); }
             catch (Exception ex)
             {
-                LastException = ex;
                 Logging.Log.Error("CoDIAThread", "Unhandled exception in a CoDIA call", ex);
             }
         }
@@ -100,8 +96,7 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
                 try { action(); }
                 catch (Exception ex)
                 {
-                    LastException = ex;
-                    Logging.Log.Error("CoDIAThread", "Unhandled exception in a CoDIA call", ex);
+                        Logging.Log.Error("CoDIAThread", "Unhandled exception in a CoDIA call", ex);
                 }
             }
         }

@@ -62,7 +62,6 @@ namespace DevExpress.XtraLayout
 	public class LayoutGroupItemCollection : CollectionBase
 	{
 		public void AddRange(BaseLayoutItem[] items) { foreach (BaseLayoutItem item in items) List.Add(item); }
-		public BaseLayoutItem this[int index] => (BaseLayoutItem)List[index];
 	}
 
 	public class LayoutControlGroup : BaseLayoutItem

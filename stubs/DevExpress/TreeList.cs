@@ -84,12 +84,10 @@ namespace DevExpress.XtraTreeList.Nodes
 
 		public TreeListNode(int id, TreeListNodes owner)
 		{
-			Id = id;
 			Owner = owner;
 			Nodes = new TreeListNodes(owner.TreeList, this);
 		}
 
-		public int Id { get; }
 		public TreeListNodes Nodes { get; }
 		internal TreeListNodes Owner { get; set; }
 		public TreeListNode ParentNode => Owner?.ParentNode;
@@ -143,8 +141,7 @@ namespace DevExpress.XtraTreeList
 
 	public class FocusedNodeChangedEventArgs : EventArgs
 	{
-		public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) { OldNode = oldNode; Node = node; }
-		public TreeListNode OldNode { get; }
+		public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) { Node = node; }
 		public TreeListNode Node { get; }
 	}
 

@@ -17,23 +17,17 @@ namespace DevExpress.Utils
 		UseForeColor = 32, UseHorzAlignment = 64, UseImage = 128, UseVertAlignment = 256, UseWordWrap = 512
 	}
 
-	/// <summary>A named look (font, colours, alignment) a tree list paints a part of itself with.
-	/// The three flags and the text are kept as given; the callers never read them.</summary>
+	/// <summary>A named look a tree list paints a part of itself with: of what it is given, the tree list
+	/// draws with the font and the colours, and only while the options enable the style.</summary>
 	public class ViewStyle
 	{
 		public ViewStyle(string name, string parentName, Font font, string text, StyleOptions options, bool flag1, bool flag2, bool flag3,
 			HorzAlignment hAlignment, VertAlignment vAlignment, Image image, Color backColor, Color foreColor)
 		{
-			Name = name; ParentName = parentName; Font = font; Options = options;
-			HAlignment = hAlignment; VAlignment = vAlignment; Image = image; BackColor = backColor; ForeColor = foreColor;
+			Font = font; Options = options; BackColor = backColor; ForeColor = foreColor;
 		}
-		public string Name { get; }
-		public string ParentName { get; }
 		public Font Font { get; }
 		public StyleOptions Options { get; }
-		public HorzAlignment HAlignment { get; }
-		public VertAlignment VAlignment { get; }
-		public Image Image { get; }
 		public Color BackColor { get; }
 		public Color ForeColor { get; }
 		public bool Enabled => (Options & StyleOptions.StyleEnabled) != 0;

@@ -36,16 +36,10 @@ namespace ZenbeFen.Frameworks.GenericUI.DtmBridge.CoDIA.CodiaLayer
     {
         public CodiaDefaultServicesMapping(string dataAccessAlias, string messagingAlias, string functionExecutionAlias, string functionSubscriptionAlias)
         {
-            DataAccessAlias = dataAccessAlias;
-            MessagingAlias = messagingAlias;
             FunctionExecutionAlias = functionExecutionAlias;
-            FunctionSubscriptionAlias = functionSubscriptionAlias;
         }
 
-        public string DataAccessAlias { get; private set; }
-        public string MessagingAlias { get; private set; }
         public string FunctionExecutionAlias { get; private set; }
-        public string FunctionSubscriptionAlias { get; private set; }
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ namespace Sanford.StateMachineToolkit
             if (initial == null) throw new ArgumentNullException(nameof(initial));
             if (current != null) throw new InvalidOperationException("The state machine is already initialized.");
             EnterDownTo(null, initial);
-            EnterInitialSubstates(initial, false);
+            EnterInitialSubstates(initial);
         }
 
         /// <summary>Appends an event to the queue; it is dispatched by the next Execute.</summary>
@@ -84,7 +84,7 @@ namespace Sanford.StateMachineToolkit
                 for (State s = current; s != ancestor; s = s.Superstate) s.Exit();
                 t.Actions.Run(args);
                 EnterDownTo(ancestor, t.Target);
-                EnterInitialSubstates(t.Target, false);
+                EnterInitialSubstates(t.Target);
                 return true;
             }
             return false;
@@ -102,15 +102,13 @@ namespace Sanford.StateMachineToolkit
             }
         }
 
-        // Descends from 'state' through initial (or remembered) substates to a leaf, running entries.
-        private void EnterInitialSubstates(State state, bool deep)
+        // Descends from 'state' through initial substates to a leaf, running entries.
+        private void EnterInitialSubstates(State state)
         {
             current = state;
             while (state.Substates.Count > 0)
             {
-                bool useHistory = deep || state.HistoryType != HistoryType.None;
-                deep = deep || state.HistoryType == HistoryType.Deep;
-                State next = useHistory && state.LastActiveSubstate != null ? state.LastActiveSubstate : state.InitialState;
+                State next = state.InitialState;
                 if (next == null || !state.Substates.Contains(next))
                     throw new InvalidOperationException(state + " has substates but its InitialState is not one of them.");
                 current = state = next;

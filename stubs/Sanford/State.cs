@@ -17,8 +17,8 @@ namespace Sanford.StateMachineToolkit
     /// <summary>Guard of a transition; a null guard always passes.</summary>
     public delegate bool GuardHandler(object[] args);
 
-    /// <summary>How a superstate picks its substate when it is entered again.</summary>
-    public enum HistoryType { None, Shallow, Deep }
+    /// <summary>How a superstate picks its substate when it is entered again: the modules use none (always its initial state).</summary>
+    public enum HistoryType { None }
 
     /// <summary>A state; it can hold substates (then InitialState must name one of them).</summary>
     public class State
@@ -43,16 +43,9 @@ namespace Sanford.StateMachineToolkit
 
         internal State Superstate { get; set; }
 
-        /// <summary>Substate that was active when this state was last left (used by Shallow/Deep history).</summary>
-        internal State LastActiveSubstate { get; set; }
-
         internal void Enter() => entry?.Invoke();
 
-        internal void Exit()
-        {
-            exit?.Invoke();
-            if (Superstate != null) Superstate.LastActiveSubstate = this;
-        }
+        internal void Exit() => exit?.Invoke();
 
         internal bool IsAncestorOf(State other)
         {
