@@ -35,7 +35,6 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers
 			printCatalogManager = new PrintCatalogManager(this);
 			progressManager = new ProgressManager();
 			printEngine = new PrintEngine.PrintEngine(resourceManager);
-			printEngine.GhostscriptPath = configuration["GhostscriptPath"] as string;
 
 			#region Create state machines
 

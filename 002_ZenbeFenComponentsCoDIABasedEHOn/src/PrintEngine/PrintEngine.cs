@@ -48,9 +48,6 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.PrintEngine
       this.resourceManager = resourceManager;
     }
 
-    /// <summary>The Ghostscript folder (module configuration), absolute or relative to the program folder.</summary>
-    public string GhostscriptPath { get; set; }
-
     /// <summary>Whether header and footer are printed on the pages of the current item.</summary>
     public bool PrintHeaderFooter { get; set; }
 
@@ -205,9 +202,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.PrintEngine
 
     #region Print job
 
+    /// <summary>Converts with the Ghostscript folder gs beside the program.</summary>
     private PDFConverter Converter
     {
-      get { return new PDFConverter(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, GhostscriptPath ?? "gs")); }
+      get { return new PDFConverter(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "gs")); }
     }
 
     /// <summary>Starts the item's print job on its own thread; it waits in each PrintPage for the page to be drawn.</summary>
