@@ -8,6 +8,7 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
 using Xunit;
+using static OneClickPrint.Tests.RecordingClient;
 
 namespace OneClickPrint.Tests
 {
@@ -16,7 +17,6 @@ namespace OneClickPrint.Tests
     {
         private class ForeignHandle : OneClickPrintCatalogHandle { }
 
-        private static CoDIAException Result(object[] call) { return (CoDIAException)call[1]; }
 
         private static DeviceModelMainPort DeviceModel(ModuleClient manager)
         {

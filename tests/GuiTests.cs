@@ -18,6 +18,7 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService.TitlePage;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.Gui;
+using static OneClickPrint.Tests.PageText;
 
 namespace OneClickPrint.Tests
 {
@@ -111,12 +112,6 @@ namespace OneClickPrint.Tests
 
         private T Ui<T>(Func<T> read) { return (T)window.Invoke(read); }
         private void Ui(Action action) { window.Invoke(action); }
-
-        /// <summary>Waits until the CoDIA thread and the window have done what was set off.</summary>
-        private void Settle()
-        {
-            for (int i = 0; i < 3; i++) { Assert.True(CoDIAThread.WaitIdle()); Ui(() => { }); }
-        }
 
         /// <summary>Waits until the condition holds (read on the window's thread); no exception may have reached the window.</summary>
         private void Until(Func<bool> condition, int seconds = 60)
@@ -264,14 +259,6 @@ namespace OneClickPrint.Tests
 
         /// <summary>Saves as the Save button does with the file chosen in its dialog.</summary>
         private void SavePdf(string file) { Ui(() => Logic.GetType().GetMethod("SavePdf", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Logic, new object[] { file })); }
-
-        private static string Run(string program, string arguments)
-        {
-            var process = Process.Start(new ProcessStartInfo(program, arguments) { RedirectStandardOutput = true, UseShellExecute = false });
-            string output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            return output;
-        }
 
         #endregion
 

@@ -13,6 +13,7 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.FunctionExecution
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService.TitlePage;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
+using static OneClickPrint.Tests.PageText;
 
 namespace OneClickPrint.Tests
 {
@@ -190,19 +191,6 @@ namespace OneClickPrint.Tests
         private static int[] OpenPorts(ApplicationServer server)
         {
             return Enumerable.Range(1, 100).Where(server.IsPortOpen).ToArray();
-        }
-
-        private static string TempFile(string extension)
-        {
-            return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + extension);
-        }
-
-        private static string Run(string program, string arguments)
-        {
-            var process = Process.Start(new ProcessStartInfo(program, arguments) { RedirectStandardOutput = true, UseShellExecute = false });
-            string output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            return output;
         }
     }
 }

@@ -10,6 +10,7 @@ using OneClickPrint.Example;
 using Xunit;
 using ZenbeFen.Components.CoDIAbased.PrintControl;
 using ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl;
+using static OneClickPrint.Tests.PageText;
 
 namespace OneClickPrint.Tests
 {
@@ -44,7 +45,6 @@ namespace OneClickPrint.Tests
         {
             Ui(() => { window.Close(); return 0; });
             server.Stop();
-            files.ForEach(File.Delete);
         }
 
         /// <summary>Values of the device data file that the example's data template reads.</summary>
@@ -75,14 +75,6 @@ namespace OneClickPrint.Tests
             control.ClickButton(new TestClick(DialogResult.OK, file));
             Until(() => control.Enabled && (File.Exists(file) || plugin.ErrorMessages.Length > 0));
             return file;
-        }
-
-        private readonly System.Collections.Generic.List<string> files = new System.Collections.Generic.List<string>();
-
-        private string TempFile(string extension)
-        {
-            files.Add(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + extension));
-            return files.Last();
         }
 
         [Fact]
@@ -133,9 +125,7 @@ namespace OneClickPrint.Tests
             string pdf = Export(TempFile(".pdf"));
             Assert.Empty(plugin.ErrorMessages);
             Assert.StartsWith("%PDF", File.ReadAllText(pdf));
-            var text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
-            string content = text.StandardOutput.ReadToEnd();
-            text.WaitForExit();
+            string content = Run("pdftotext", "\"" + pdf + "\" -");
             foreach (string value in DeviceValues) Assert.Contains(value, content);
         }
 

@@ -25,6 +25,9 @@ namespace OneClickPrint.Tests
             return id;
         }
 
+        /// <summary>The result code of a recorded answer.</summary>
+        public static CoDIAException Result(object[] call) { return (CoDIAException)call[1]; }
+
         public object[] Last(string name) { lock (Calls) return Calls.Last(c => c.Item1 == name).Item2; }
         public IEnumerable<object[]> All(string name) { lock (Calls) return Calls.Where(c => c.Item1 == name).Select(c => c.Item2).ToList(); }
 

@@ -6,13 +6,13 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCata
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
 using CoDIA.Infrastructure.Exceptions;
 using Xunit;
+using static OneClickPrint.Tests.RecordingClient;
 
 namespace OneClickPrint.Tests
 {
     /// <summary>The TitlePage module (004) through its port, as the Manager uses it.</summary>
     public class TitlePageTests
     {
-        private static CoDIAException Result(object[] call) { return (CoDIAException)call[1]; }
 
         [Fact]
         public void OpenCatalogGivesTitlePageWithCoverAndSignatureSheet()
