@@ -67,8 +67,15 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Ports
     [SynchronousExecutionAllowed]
     private void Sequence_WaitUntilModuleIsReadyForClosing(SequenceContext context)
     {
-      if (context == null) context = new SequenceContext();
-      if (context.IsDisposed()) throw new ObjectDisposedException("SequenceContext", "Sequence execution is already finished and SequenceContext object is disposed. Re-create the SequenceContext object or set it to null to start sequence again.");
+      if (context == null)
+      {
+        context = new SequenceContext();
+      }
+
+      if (context.IsDisposed())
+      {
+        throw new ObjectDisposedException("SequenceContext", "Sequence execution is already finished and SequenceContext object is disposed. Re-create the SequenceContext object or set it to null to start sequence again.");
+      }
 
       context.ContextInformation.SequenceFunction = new SequenceFunction(Sequence_WaitUntilModuleIsReadyForClosing_Proxy);
       CoRoutine.ExecuteSequence(context, new object[0]);
@@ -84,8 +91,14 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Ports
     [SynchronousExecutionAllowed]
     private void Sequence_WaitUntilModuleIsReadyForClosing_Impl(SequenceContext context)
     {
-      if (context.ExecutionPosition < 0) throw new ExecutionNotStartedException();
-      if (context.ExecutionPosition > 1) throw new ExecutionFinishedException();
+      if (context.ExecutionPosition < 0)
+      {
+        throw new ExecutionNotStartedException();
+      }
+      if (context.ExecutionPosition > 1)
+      {
+        throw new ExecutionFinishedException();
+      }
       context.ExecutionState = SequenceContext.SequenceExecutionState.Running;
 
       bool responsePending = context.ExecutionPosition == 1;
@@ -101,7 +114,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Ports
           string currentStateName = ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.StateIdToString(ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.CurrentStateID);
           ModuleLifetimeManager.StateMachineConnector.InitializationStateMachine.WaitForClosingRequestId = context.RequestIdentifier;
           context.Yield();
-          if (context.WaitForResponse(1)) return;
+          if (context.WaitForResponse(1))
+          {
+            return;
+          }
           context.BreakAfterYield = true;
         }
         responsePending = false;

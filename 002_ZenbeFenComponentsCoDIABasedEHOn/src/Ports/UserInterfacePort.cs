@@ -68,8 +68,15 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Ports
 
     protected override void Sequence_DeactivatePort(SequenceContext context)
     {
-      if (context == null) context = new SequenceContext();
-      if (context.IsDisposed()) throw new System.ObjectDisposedException("SequenceContext", "Sequence execution is already finished and SequenceContext object is disposed. Re-create the SequenceContext object or set it to null to start sequence again.");
+      if (context == null)
+      {
+        context = new SequenceContext();
+      }
+
+      if (context.IsDisposed())
+      {
+        throw new System.ObjectDisposedException("SequenceContext", "Sequence execution is already finished and SequenceContext object is disposed. Re-create the SequenceContext object or set it to null to start sequence again.");
+      }
 
       context.ContextInformation.SequenceFunction = new SequenceFunction(Sequence_DeactivatePort_Proxy);
       CoRoutine.ExecuteSequence(context, new object[0]);
@@ -85,15 +92,24 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Ports
     [SynchronousExecutionAllowed]
     private void Sequence_DeactivatePort_Impl(SequenceContext context)
     {
-      if (context.ExecutionPosition < 0) throw new ExecutionNotStartedException();
-      if (context.ExecutionPosition > 1) throw new ExecutionFinishedException();
+      if (context.ExecutionPosition < 0)
+      {
+        throw new ExecutionNotStartedException();
+      }
+      if (context.ExecutionPosition > 1)
+      {
+        throw new ExecutionFinishedException();
+      }
       context.ExecutionState = SequenceContext.SequenceExecutionState.Running;
 
       if (context.ExecutionPosition == 0 && functionExecutionServer != null)
       {
         functionExecutionServer.Sequence_ShutDown(context.NewChild());
         context.Yield();
-        if (context.WaitForResponse(1)) return;
+        if (context.WaitForResponse(1))
+        {
+          return;
+        }
         context.BreakAfterYield = true;
       }
       context.ExecutionState = SequenceContext.SequenceExecutionState.Finished;

@@ -182,8 +182,15 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Services
         /// </summary>
         internal void Sequence_ShutDown(SequenceContext context)
         {
-            if (context == null) context = new SequenceContext();
-            if (context.IsDisposed()) throw new System.ObjectDisposedException("SequenceContext", "Sequence execution is already finished and SequenceContext object is disposed. Re-create the SequenceContext object or set it to null to start sequence again.");
+            if (context == null)
+            {
+                context = new SequenceContext();
+            }
+
+            if (context.IsDisposed())
+            {
+                throw new System.ObjectDisposedException("SequenceContext", "Sequence execution is already finished and SequenceContext object is disposed. Re-create the SequenceContext object or set it to null to start sequence again.");
+            }
 
             context.ContextInformation.SequenceFunction = new SequenceFunction(Sequence_ShutDown_Proxy);
             CoRoutine.ExecuteSequence(context, new object[0]);
@@ -199,8 +206,14 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Services
         [SynchronousExecutionAllowed]
         private void Sequence_ShutDown_Impl(SequenceContext context)
         {
-            if (context.ExecutionPosition < 0) throw new ExecutionNotStartedException();
-            if (context.ExecutionPosition > 1) throw new ExecutionFinishedException();
+            if (context.ExecutionPosition < 0)
+            {
+                throw new ExecutionNotStartedException();
+            }
+            if (context.ExecutionPosition > 1)
+            {
+                throw new ExecutionFinishedException();
+            }
             context.ExecutionState = SequenceContext.SequenceExecutionState.Running;
 
             if (context.ExecutionPosition == 0)
@@ -210,7 +223,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Services
                 {
                     continueShutDownId = context.RequestIdentifier;
                     context.Yield();
-                    if (context.WaitForResponse(1)) return;
+                    if (context.WaitForResponse(1))
+                    {
+                        return;
+                    }
                     context.BreakAfterYield = true;
                 }
             }

@@ -131,8 +131,17 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 		[SynchronousExecutionAllowed]
 		internal void Sequence_ReadParameters(SequenceContext context, SignalContainer signalContainer)
 		{
-			if (context == null) context = new SequenceContext();
-			if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = c => Sequence_ReadParameters(c, signalContainer); CoRoutine.ExecuteSequence(context, new object[0]); return; }
+			if (context == null)
+			{
+				context = new SequenceContext();
+			}
+
+			if (context.ExecutionPosition < 0)
+			{
+				context.ContextInformation.SequenceFunction = c => Sequence_ReadParameters(c, signalContainer);
+				CoRoutine.ExecuteSequence(context, new object[0]);
+				return;
+			}
 
 			bool isOnline = false;
 			oneClickPrintProvidedService = GetProvidedService(signalContainer);
@@ -398,7 +407,12 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 
 		private void Sequence_ReadOnlineState(SequenceContext context)
 		{
-			if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = Sequence_ReadOnlineState; CoRoutine.ExecuteSequence(context, new object[0]); return; }
+			if (context.ExecutionPosition < 0)
+			{
+				context.ContextInformation.SequenceFunction = Sequence_ReadOnlineState;
+				CoRoutine.ExecuteSequence(context, new object[0]);
+				return;
+			}
 			bool returnValue = false;
 			CoDIAException exception =CoDIAException.Success;
 
@@ -446,7 +460,12 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 		[SynchronousExecutionAllowed]
 		private void Sequence_ReadDeviceModelParameters(SequenceContext context, bool isOnline, PrintPageOrientation pageOrientaion)
 		{
-			if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = c => Sequence_ReadDeviceModelParameters(c, isOnline, pageOrientaion); CoRoutine.ExecuteSequence(context, new object[0]); return; }
+			if (context.ExecutionPosition < 0)
+			{
+				context.ContextInformation.SequenceFunction = c => Sequence_ReadDeviceModelParameters(c, isOnline, pageOrientaion);
+				CoRoutine.ExecuteSequence(context, new object[0]);
+				return;
+			}
 
 			EDDMenuDataItem onlineParametersDataset = null;
 			EDDMenuDataItem offlineParametersDataset = null;
@@ -537,7 +556,12 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
 		[SynchronousExecutionAllowed]
 		private void Sequence_GetEDDMenuObjects(SequenceContext context, DataObjectReferenceValue menuRoot)
 		{
-			if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = c => Sequence_GetEDDMenuObjects(c, menuRoot); CoRoutine.ExecuteSequence(context, new object[0]); return; }
+			if (context.ExecutionPosition < 0)
+			{
+				context.ContextInformation.SequenceFunction = c => Sequence_GetEDDMenuObjects(c, menuRoot);
+				CoRoutine.ExecuteSequence(context, new object[0]);
+				return;
+			}
             EDDMenuDataItem menuItem = null;
 
 			CoDIAException exception = null;
@@ -651,7 +675,12 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
         [SynchronousExecutionAllowed]
         private void Sequence_ReadParametersCount(SequenceContext context, DataObjectReferenceValue menuRoot)
         {
-            if (context.ExecutionPosition < 0) { context.ContextInformation.SequenceFunction = c => Sequence_ReadParametersCount(c, menuRoot); CoRoutine.ExecuteSequence(context, new object[0]); return; }
+            if (context.ExecutionPosition < 0)
+            {
+                context.ContextInformation.SequenceFunction = c => Sequence_ReadParametersCount(c, menuRoot);
+                CoRoutine.ExecuteSequence(context, new object[0]);
+                return;
+            }
             if (context.ExecutionPosition == 0)
             {
             DataReference [] parameterRefs = new DataReference[]

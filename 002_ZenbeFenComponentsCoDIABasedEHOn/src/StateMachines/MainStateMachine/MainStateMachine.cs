@@ -42,15 +42,30 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
 
         // Nothing sends the following signals: ApplyChanges, ResetStatus and SelectPrinter are served by the catalog
         // service and the FunctionExecutionProvidedService, progress by the ProgressManager.
-        protected override void ProcessApplyChanges(object[] args) { }
+        protected override void ProcessApplyChanges(object[] args)
+        {
+            // nothing to do, the signal is not sent
+        }
 
-        protected override void ProcessResetStatus(object[] args) { }
+        protected override void ProcessResetStatus(object[] args)
+        {
+            // nothing to do, the signal is not sent
+        }
 
-        protected override void ProcessSelectPrinter(object[] args) { }
+        protected override void ProcessSelectPrinter(object[] args)
+        {
+            // nothing to do, the signal is not sent
+        }
 
-        protected override void ProcessTotalProgress(object[] args) { }
+        protected override void ProcessTotalProgress(object[] args)
+        {
+            // nothing to do, the signal is not sent
+        }
 
-        protected override void ProcessProgress(object[] args) { }
+        protected override void ProcessProgress(object[] args)
+        {
+            // nothing to do, the signal is not sent
+        }
 
         #endregion
 

@@ -161,12 +161,18 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachine
 			case (PrintPage.CoverPage):
 					exception = CoDIAException.Success;
 					moduleLifetimeManager.PrintCatalogManager.SetStatus(printPageItem.PrintItemId, PrintStatus.Printing);
-					if (!datasetPrintEngine.StartPrint(printPageItem, true)) exception = new PrintInitializationFailedException("The cover page template cannot be loaded");
+					if (!datasetPrintEngine.StartPrint(printPageItem, true))
+					{
+						exception = new PrintInitializationFailedException("The cover page template cannot be loaded");
+					}
 					break;
 			case (PrintPage.SignaturePage):
 					exception = CoDIAException.Success;
 					moduleLifetimeManager.PrintCatalogManager.SetStatus(printPageItem.PrintItemId, PrintStatus.Printing);
-					if (!datasetPrintEngine.StartPrint(printPageItem, false)) exception = new PrintInitializationFailedException("The signature page template cannot be loaded");
+					if (!datasetPrintEngine.StartPrint(printPageItem, false))
+					{
+						exception = new PrintInitializationFailedException("The signature page template cannot be loaded");
+					}
 					break;
 			default:
 					exception = new PrintInitializationFailedException("Unknown print item identifier");

@@ -172,7 +172,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.GuiControls {
         public void Initialize(PrintItemNode node) {
             lock (this) {
                 _node = node;
-                _color.Enabled = _orientation.Enabled = true;
+                _color.Enabled = true;
+                _orientation.Enabled = true;
                 UpdateConfiguration(node.Configuration);
             }
         }
