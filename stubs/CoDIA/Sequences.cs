@@ -73,11 +73,7 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
                 if (queue.Count == 0) return;
                 action = queue.Dequeue();
             }
-            try { action(); }
-            catch (Exception ex)
-            {
-                Logging.Log.Error("CoDIAThread", "Unhandled exception in a CoDIA call", ex);
-            }
+            Execute(action);
         }
 
         private static void Run()
@@ -93,11 +89,17 @@ namespace CoDIA.Infrastructure.AsynchronousExecution
                     action = queue.Dequeue();
                     busy = true;
                 }
-                try { action(); }
-                catch (Exception ex)
-                {
-                        Logging.Log.Error("CoDIAThread", "Unhandled exception in a CoDIA call", ex);
-                }
+                Execute(action);
+            }
+        }
+
+        /// <summary>Runs a queued call; an exception that escapes it is logged.</summary>
+        private static void Execute(Action action)
+        {
+            try { action(); }
+            catch (Exception ex)
+            {
+                Logging.Log.Error("CoDIAThread", "Unhandled exception in a CoDIA call", ex);
             }
         }
     }
