@@ -17,7 +17,6 @@ namespace OneClickPrint.Tests
     {
         private class ForeignHandle : OneClickPrintCatalogHandle { }
 
-
         private static DeviceModelMainPort DeviceModel(ModuleClient manager)
         {
             return (DeviceModelMainPort)manager.Server.Modules.Single(m => m.ComponentType == "t_DeviceModel").MainPort;
@@ -41,7 +40,7 @@ namespace OneClickPrint.Tests
                 System.Threading.Thread.Sleep(50);
             }
             Assert.True(CoDIAThread.WaitIdle());
-            return (CoDIAException)manager.Last("PrintPreparingFinishedNotification")[1];
+            return Result(manager.Last("PrintPreparingFinishedNotification"));
         }
 
         /// <summary>Prints the next page on the OCR bitmap, scaled to an A4 page in 1/100 inch as a printer's graphics is.</summary>
@@ -149,7 +148,7 @@ namespace OneClickPrint.Tests
             }
             Assert.Contains("Diagnostics", pages[1]);
             foreach (string notPrinted in new[] { "Service code", "opensesame", "Spare output", "Factory key", "offline" }) Assert.DoesNotContain(notPrinted, text);
-            Assert.True(((CoDIAException)manager.Last("PrintFinishedNotification")[1]).IsSuccess());
+            Assert.True(Result(manager.Last("PrintFinishedNotification")).IsSuccess());
             Assert.Equal(PrintStatus.Printed, manager.StatusOf(Item(manager)));
         }
 

@@ -54,7 +54,7 @@ namespace OneClickPrint.Tests
         {
             int finished = All("FunctionFinishedNotification").Count();
             Send(id => Functions.InvokeFunctionRequest(id, new FunctionIdentifier(function, 0, null, null), parameters));
-            Assert.True(((CoDIAException)Last("InvokeFunctionResponse")[1]).IsSuccess(), function + " was not accepted");
+            Assert.True(Result(Last("InvokeFunctionResponse")).IsSuccess(), function + " was not accepted");
             return untilFinished ? WaitFinished(finished + 1) : All("FunctionFinishedNotification").Skip(finished).Select(a => (CoDIAException)a[0]).FirstOrDefault();
         }
 
@@ -96,7 +96,7 @@ namespace OneClickPrint.Tests
         public CoDIAException Apply(OneClickPrintItem item, OneClickPrintConfiguration configuration)
         {
             Send(id => Catalog.ApplyConfigurationRequest(id, Handle, item.PrintItemId, configuration));
-            return (CoDIAException)Last("ApplyConfigurationResponse")[1];
+            return Result(Last("ApplyConfigurationResponse"));
         }
 
         public void InvokeFunctionResponse(int requestId, CoDIAException result, FunctionInstanceHandle handle)

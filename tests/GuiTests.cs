@@ -202,7 +202,7 @@ namespace OneClickPrint.Tests
             ClickStateImage(Node("Signature sheet"));
             ClickStateImage(Node("Device parameters"));
             Until(() => Node("Signature sheet").StateImageIndex == 0 && Node("Device parameters").StateImageIndex == 1);
-            string pdf = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+            string pdf = TempFile(".pdf");
 
             SavePdf(pdf);
             Until(() => State == GuiState.Ready);
@@ -222,7 +222,7 @@ namespace OneClickPrint.Tests
             Until(() => Node("Device parameters").StateImageIndex == 1);
             var device = (CoDIA.DeviceModel.DeviceModelMainPort)server.Modules.Single(m => m.ComponentType == "t_DeviceModel").MainPort;
             device.HoldReadsAfter(0);   // the device does not answer yet
-            string pdf = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+            string pdf = TempFile(".pdf");
             object before = Field(Logic, "_functionHandle");
 
             SavePdf(pdf);

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
@@ -14,6 +13,7 @@ using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCata
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintCatalogService.TitlePage;
 using ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrintService;
 using static OneClickPrint.Tests.PageText;
+using static OneClickPrint.Tests.RecordingClient;
 
 namespace OneClickPrint.Tests
 {
@@ -30,7 +30,7 @@ namespace OneClickPrint.Tests
             Assert.Null(gui.Invoke("Initialize", null, false));   // finishes once the catalog is open
             gui.Send(id => gui.Catalog.OpenCatalogRequest(id));
 
-            Assert.True(((CoDIAException)gui.Last("OpenCatalogResponse")[1]).IsSuccess());
+            Assert.True(Result(gui.Last("OpenCatalogResponse")).IsSuccess());
             Assert.True(gui.WaitFinished(1).IsSuccess());
             Assert.Equal("Documentation", gui.Root.Name.DefaultText);
             Assert.Equal(new[] { "Title page", "Device parameters" }, gui.Root.Children.Select(c => c.Name.DefaultText));
@@ -74,7 +74,7 @@ namespace OneClickPrint.Tests
             foreach (OneClickPrintItem item in new[] { gui.Root, gui.Item("Cover sheet") })
             {
                 gui.Send(id => gui.Catalog.ResetStatusRequest(id, gui.Handle, item.PrintItemId));
-                Assert.True(((CoDIAException)gui.Last("ResetStatusResponse")[1]).IsSuccess());
+                Assert.True(Result(gui.Last("ResetStatusResponse")).IsSuccess());
             }
             Assert.Equal(PrintStatus.Printable, gui.StatusOf(gui.Root));
             Assert.Equal(PrintStatus.Ready, gui.StatusOf(gui.Item("Cover sheet")));
@@ -159,7 +159,7 @@ namespace OneClickPrint.Tests
             gui.OnInvoked = handle => gui.Functions.CancelRequest(1000, handle);
 
             Assert.IsType<FunctionExecutionCanceledException>(gui.Invoke("SavePDF", new SavePDFParameters(pdf)));
-            Assert.True(((CoDIAException)gui.Last("CancelResponse")[1]).IsSuccess());
+            Assert.True(Result(gui.Last("CancelResponse")).IsSuccess());
             Assert.Equal(PrintStatus.Canceled, gui.StatusOf(gui.Root));
             Assert.False(File.Exists(pdf));
         }
@@ -178,7 +178,7 @@ namespace OneClickPrint.Tests
 
             Assert.Null(gui.Invoke("Close", null, false));   // finishes once the catalog is closed
             gui.Send(id => gui.Catalog.CloseCatalogRequest(id, (OneClickPrintCatalogHandle)gui.Last("OpenCatalogResponse")[2]));
-            Assert.True(((CoDIAException)gui.Last("CloseCatalogResponse")[1]).IsSuccess());
+            Assert.True(Result(gui.Last("CloseCatalogResponse")).IsSuccess());
             Assert.True(((CoDIAException)gui.Last("FunctionFinishedNotification")[0]).IsSuccess());
             foreach (int port in modulePorts)
             {

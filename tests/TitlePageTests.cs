@@ -13,7 +13,6 @@ namespace OneClickPrint.Tests
     /// <summary>The TitlePage module (004) through its port, as the Manager uses it.</summary>
     public class TitlePageTests
     {
-
         [Fact]
         public void OpenCatalogGivesTitlePageWithCoverAndSignatureSheet()
         {
@@ -86,11 +85,11 @@ namespace OneClickPrint.Tests
             Assert.Contains("Grace Printer", text);
             Assert.Contains("Cover Company", text);
             Assert.False(((OneClickPrintSequenceInformation)manager.Last("PagePrintedNotification")[2]).HasNextPage);
-            Assert.True(((CoDIAException)manager.Last("PrintFinishedNotification")[1]).IsSuccess());
+            Assert.True(Result(manager.Last("PrintFinishedNotification")).IsSuccess());
 
             text = PageText.Read(graphics => PrintPage(manager, manager.CurrentCatalog.RootPrintItem[0].Children[1].PrintItemId, graphics));
             Assert.Contains("Name, Date, Signature", text);
-            Assert.True(((CoDIAException)manager.Last("PrintFinishedNotification")[1]).IsSuccess());
+            Assert.True(Result(manager.Last("PrintFinishedNotification")).IsSuccess());
         }
 
         [Fact]
