@@ -352,7 +352,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
         /// <param name="progress">progress of the transfer</param>
         private void PBDTClient_ProgressNotification(CoDIAException result, uint progress)
         {
-            float phaseFactor = (pbdtPhase2End - pbdtPhase2Start) / pbdtPhase2End;
+            float phaseFactor = pbdtPhase2End - pbdtPhase2Start;
             double progressValue = pbdtPhase2Start * 100f + phaseFactor * progress;
             int progressPercent = Convert.ToInt32(Math.Floor(progressValue));
             progressHelper.UpdateProgress(progressPercent);
