@@ -176,7 +176,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
             {
               DbC.Assert(this, dataFlags != null, "Expected that received flags id type of 'DataObjectFlagsValue'");
             }
-            this.IsPrintable = dataFlags.IsPrintable;
+            this.IsPrintable = (dataFlags != null) && dataFlags.IsPrintable;
             if (this.IsPrintable == false)
             {
               this.readingState = EDDMenuReadingState.Ready;
