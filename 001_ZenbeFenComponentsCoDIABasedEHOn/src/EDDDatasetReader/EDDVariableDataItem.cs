@@ -244,7 +244,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
                             DbC.Assert(this, value is LocalizedStringValue, "It is expected that received Unit field must be of the LocalizedStringValue type.");
                         }
                         LocalizedStringValue localizedStringUnit = value as LocalizedStringValue;
-                        this.unit = this.ResourceManager.GetString(localizedStringUnit.Value);
+                        if (localizedStringUnit != (ServiceParameterBase)null)
+                        {
+                            this.unit = this.ResourceManager.GetString(localizedStringUnit.Value);
+                        }
                         break;
                     case EDDVariableDataFields.Label:
                         if (stopReading == false)
@@ -252,7 +255,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
                             DbC.Assert(this, value is LocalizedStringValue, "It is expected that received Label field must be of the LocalizedStringValue type.");
                         }
                         LocalizedStringValue localizedStringLabel = value as LocalizedStringValue;
-                        this.label = this.ResourceManager.GetString(localizedStringLabel.Value);
+                        if (localizedStringLabel != (ServiceParameterBase)null)
+                        {
+                            this.label = this.ResourceManager.GetString(localizedStringLabel.Value);
+                        }
                         break;
                     case EDDVariableDataFields.Value:
                         if (stopReading == false)
