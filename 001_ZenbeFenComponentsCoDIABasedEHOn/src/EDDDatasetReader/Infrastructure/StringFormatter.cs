@@ -62,16 +62,19 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
                             string.Format("The type of the 'value' argument is not supported: {0}.", value.GetType()));
                 }
 
-                ansicFormat = ansicFormat.Replace("%%", "%");
-                ansicFormat = ansicFormat.Replace("{", "{{");
-                ansicFormat = ansicFormat.Replace("}", "}}");
                 string string2print = string.Empty;
                 // Groups: 1 holds the flags, 2 the field width, 3 the digits after the dot, 4 an
                 // h/l length modifier that is matched but never used, and 5 the conversion letter.
                 // Regex.Match finds only the first placeholder, so any later ones stay as literal
                 // text.
-                Match matcher = Regex.Match(ansicFormat, "%{1}([-+0 #]*)(\\d*)(?:\\.(\\d*))?([hl])?([cCdiouxXeEfgGnps]{1})",
+                // An escaped "%%" is matched as a whole and skipped, so it never starts a placeholder.
+                string placeholderPattern = "%%|%{1}([-+0 #]*)(\\d*)(?:\\.(\\d*))?([hl])?([cCdiouxXeEfgGnps]{1})";
+                Match matcher = Regex.Match(ansicFormat, placeholderPattern,
                     RegexOptions.Singleline);
+                while (matcher.Success && matcher.Value == "%%")
+                {
+                    matcher = matcher.NextMatch();
+                }
                 if (matcher.Success && matcher.Groups.Count == 6)
                 {
                     // Groups[0] is the common found placeholder
@@ -284,7 +287,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
                                     // value is zero, padding goes to the precision instead.
                                     int length = (isPrecisionSpecified && ((precision > string2print.Length) ||
                                         value.Equals(Convert.ChangeType(0, value.GetType())))) ?
-                                        precision : string2print.Length + 1;
+                                        precision : string2print.Length + (string2print.StartsWith("0") ? 0 : 1);
                                     string2print = string2print.PadLeft(length, '0');
                                 }
                                 // The zero fill is measured against the precision when one is
@@ -530,10 +533,13 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.EDD
                     {
                         string2print = value.ToString();
                     }
-                    // string.Replace swaps every occurrence of the matched placeholder text. For
-                    // example, "%d-%d" with 7 gives "7-7", because both placeholders are the same
-                    // text.
-                    string2print = ansicFormat.Replace(matcher.Value, string2print);
+                    // Every occurrence of the matched placeholder text is swapped, and each "%%"
+                    // becomes "%". For example, "%d-%d" with 7 gives "7-7", because both
+                    // placeholders are the same text.
+                    string formatted = string2print;
+                    string2print = Regex.Replace(ansicFormat, placeholderPattern,
+                        m => (m.Value == "%%") ? "%" : ((m.Value == matcher.Value) ? formatted : m.Value),
+                        RegexOptions.Singleline);
                 }
                 // string2print stays empty when no placeholder matched the pattern, and
                 // value.ToString() is returned in that case.
