@@ -251,7 +251,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Man
             if (!resumed)
             {
                 // sequence execution is started
-                totalProgressCounter = this.maxParametersCount - this.arrays.Count + this.parametersAsArrayItem.Count + 1;
+                totalProgressCounter = this.maxParametersCount - this.arrays.Count + this.parametersAsArrayItem.Count;
                 progressInStepRest = totalProgressCounter - this.CurrentlyReadParameters;
                 // Number of percentage points still missing; at 100 nothing is simulated and the
                 // sequence just finishes.
