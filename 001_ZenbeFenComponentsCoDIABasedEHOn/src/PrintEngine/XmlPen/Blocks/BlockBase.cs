@@ -692,8 +692,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
         /// <returns>Processing result</returns>
         public virtual bool GetDataSet(out DataSet dsFull, out DataSet dsCurrentCustomized)
         {
-            dsFull = dataSet.Clone();
-            dsCurrentCustomized = dataSet.Clone();
+            dsFull = dataSet.Copy();
+            dsCurrentCustomized = dataSet.Copy();
             return true;
         }
 
