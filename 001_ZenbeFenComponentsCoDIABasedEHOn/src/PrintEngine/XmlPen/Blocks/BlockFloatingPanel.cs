@@ -507,7 +507,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             }
             if (this.AutosizeY)
             {
-                empty.Height = rectParentBlock.Height + (empty.Y - rectParentBlock.Y);
+                empty.Height = rectParentBlock.Height - (empty.Y - rectParentBlock.Y);
             }
             return empty;
         }
@@ -582,9 +582,9 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                 ProcessVerticalDocking(blockFloatingPanel, ref item, rectangleF);
                 blockFloatingPanel.DrawBlock(ref gr, item, new PointF(0f, 0f));
             }
-            arrayLists.Clear();
+            int num1 = arrayLists.Count;
             this.ProcessChildLayout(ref gr, ref arrayLists, blockFloatingPanelArray, blockFloatingPanelArray1, array, DockingType.Right, ref rectDrawRegion, rectangleF, flag);
-            num = 0;
+            num = num1;
             BlockFloatingPanel[] blockFloatingPanelArray3 = blockFloatingPanelArray1;
             for (int j = 0; j < blockFloatingPanelArray3.Length; j++)
             {
@@ -601,9 +601,9 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                 ProcessVerticalDocking(blockFloatingPanel1, ref rectangleF1, rectangleF);
                 blockFloatingPanel1.DrawBlock(ref gr, rectangleF1, new PointF(0f, 0f));
             }
-            arrayLists.Clear();
+            int num2 = arrayLists.Count;
             this.ProcessChildLayout(ref gr, ref arrayLists, blockFloatingPanelArray, blockFloatingPanelArray1, array, DockingType.Fill, ref rectDrawRegion, rectangleF, flag);
-            num = 0;
+            num = num2;
             BlockFloatingPanel[] blockFloatingPanelArray4 = array;
             for (int k = 0; k < blockFloatingPanelArray4.Length; k++)
             {
