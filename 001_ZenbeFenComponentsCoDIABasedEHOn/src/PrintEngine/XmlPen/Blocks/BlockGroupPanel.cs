@@ -317,7 +317,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 
 		public override bool GetDataSet(out System.Data.DataSet dsFull, out System.Data.DataSet dsCurrentCustomized)
 		{
-			dsFull = dataSet.Clone();
+			dsFull = dataSet.Copy();
 			dsCurrentCustomized = dsFull;
 			return true;
 		}
