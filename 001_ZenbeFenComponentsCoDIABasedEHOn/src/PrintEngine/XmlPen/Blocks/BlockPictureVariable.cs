@@ -27,7 +27,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 
             if (loadedImage != null)
             {
-                if (((loadedImage.Height / loadedImage.Width) > 1))
+                if ((((float)loadedImage.Height / loadedImage.Width) > 1))
                 {
                     position.Width = loadedImage.Width * (position.Height / loadedImage.Height);
                 }
@@ -147,9 +147,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                             }
                             catch
                             {
+                                msImage.Close();
                             }
-
-                            msImage.Close();
                         }
                     }
                 }
