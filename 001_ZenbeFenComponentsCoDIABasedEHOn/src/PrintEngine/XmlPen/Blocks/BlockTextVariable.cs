@@ -128,6 +128,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                 textRect = gr.MeasureString(text, f, (int)drawRect.Width, format);
 
                 f.Dispose();
+                format.Dispose();
 
                 if (this.AutosizeX == true)
                 {
@@ -242,6 +243,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                 gr.DrawString(text, f, brush, rectDraw, format);
                 DrawDummyLine(gr, rectDraw.X, rectDraw.Y);
                 f.Dispose();
+                format.Dispose();
             }
 
             // show borders if present
