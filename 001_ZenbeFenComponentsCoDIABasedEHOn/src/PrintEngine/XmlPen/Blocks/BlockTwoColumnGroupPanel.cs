@@ -86,7 +86,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 
 		public override bool GetDataSet(out System.Data.DataSet dsFull, out System.Data.DataSet dsCurrentCustomized)
 		{
-			dsFull = dataSet.Clone();
+			dsFull = dataSet.Copy();
 			dsCurrentCustomized = dsFull;
 			return true;
 		}
@@ -175,7 +175,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 
 		private RectangleF GetDrawingSizeInternal(ref System.Drawing.Graphics gr, System.Drawing.RectangleF parentBlocksSize, bool clippedByParent, out bool outOfDrawingArea)
 		{
-			DataElement[] arrAvailableData = null;
+			DataElement[] arrAvailableData = new DataElement[0];
 			outOfDrawingArea = false;
 			StartSizeCalculation();
 			// First step - determines block size based on region of document, that was returned from parent level.
@@ -344,7 +344,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 			int dataElementCounter = 0;
 			for (int currentColumn = 0; currentColumn < NumberOfColumns; currentColumn++)
 			{
-				RectangleF curEl = new RectangleF(curRect.X + currentColumn * (curRect.Width + NumberOfColumns * GetColumnSeparatorWidth(curRect.Width)), curRect.Y, curRect.Width, 0);
+				RectangleF curEl = new RectangleF(curRect.X + currentColumn * (curRect.Width + GetColumnSeparatorWidth(curRect.Width)), curRect.Y, curRect.Width, 0);
 				bool done = false;
 				while(!done)
 				{
@@ -374,14 +374,15 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 					// need to draw only for two columns
 					continue;
 
-				float x = curEl.Right + GetColumnSeparatorWidth(curRect.Width);
+				float x = curEl.Right + GetColumnSeparatorWidth(curRect.Width) / 2;
 				float y1 = curRect.Top + LineVerticalOffset;
 				float y2 = curRect.Bottom;
 				Pen p = new Pen(Color.FromKnownColor(KnownColor.Gray));
 				gr.DrawLine(p, x, y1, x, y2);
+				p.Dispose();
 			}
 
-			if (dataElementCounter < availableData.GetLength(0))
+			if (availableData != null && dataElementCounter < availableData.GetLength(0))
 			{
 				nextPageRequired = true;
 				if( !SetDataElementIndex(mainTable, availableData[dataElementCounter].Index) )
