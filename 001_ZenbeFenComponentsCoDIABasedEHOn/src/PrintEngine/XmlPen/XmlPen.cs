@@ -138,7 +138,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
         return null;
       }
 
-      if (!newBlock.Initialize(block)) return newBlock;
+      if (!newBlock.Initialize(block)) return null;
 
       var nsmgr = XmlPenTemplateLoader.InitializeXMLNSManager(block);
 
