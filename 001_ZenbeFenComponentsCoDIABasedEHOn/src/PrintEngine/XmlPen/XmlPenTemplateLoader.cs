@@ -102,6 +102,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                 {
                     XmlTextReader xmlText = new XmlTextReader(s);
                     xmlText.ProhibitDtd = true;
+                    xmlText.MoveToContent();
                     retVal = xmlText.ReadOuterXml();
                     s.Close();
                 }
@@ -237,9 +238,12 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             {
                 this.parseResult = e.Message;
                 this.hasErrors = true;
+                if (xmlSchemaStr != null)
+                {
+                    xmlSchemaStr.Close();
+                }
                 return false;
             }
-            validator.XmlResolver = null;
             validator.ValidationEventHandler += new ValidationEventHandler(XmlValidatorValidationEventHandler);
             validator.Schemas.ValidationEventHandler += new ValidationEventHandler(XmlValidatorValidationEventHandler);
 
@@ -248,7 +252,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             {
                 parseResult += String.Format("Loading Schema\r\n--------------------------\r\n");
 
-                XmlSchema s = XmlSchema.Read(xmlSchemaStr, null);
+                XmlSchema s = (schemaLoadingType == XmlLoadingType.XmlAsText) ? XmlSchema.Read(new StringReader(xmlSchemaPath), null) : XmlSchema.Read(xmlSchemaStr, null);
                 validator.Schemas.Add(s);
 
                 // start xml schema validation
@@ -261,8 +265,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 
                 doc.Load(validator);
 
-                this.hasErrors = false;
-                result = true; // succesfull validation
+                result = !this.hasErrors; // succesfull validation
             }
             catch (XmlException e)
             {
@@ -273,6 +276,12 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             catch (XmlSchemaException e)
             {
                 parseResult += "***Xml error\r\n";
+                parseResult += String.Format("  Message:{0}\r\n", e.Message);
+                this.hasErrors = true;
+            }
+            catch (System.Exception e)
+            {
+                parseResult += "***Error\r\n";
                 parseResult += String.Format("  Message:{0}\r\n", e.Message);
                 this.hasErrors = true;
             }
