@@ -41,7 +41,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Ser
 
 		public void ResetStatusRequest(int requestId, OneClickPrintCatalogService.OneClickPrintCatalogHandle handle, PrintItemIdentifier printItemId)
 		{
-			stateMachineConnector.SendSignalToStateMachine(StateMachineType.InitializationStateMachine, requestId, this, Signals.OneClickPrintPort.OneClickPrintCatalogService.ResetStatus.Request, handle);
+			stateMachineConnector.SendSignalToStateMachine(StateMachineType.InitializationStateMachine, requestId, this, Signals.OneClickPrintPort.OneClickPrintCatalogService.ResetStatus.Request, handle, printItemId);
 		}
 
 		public void ApplyConfigurationRequest(int requestId, OneClickPrintCatalogService.OneClickPrintCatalogHandle handle, PrintItemIdentifier printItemId, OneClickPrintConfiguration configuration)
