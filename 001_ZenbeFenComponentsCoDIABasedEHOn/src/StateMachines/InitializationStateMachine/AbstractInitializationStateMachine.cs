@@ -372,6 +372,12 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
       transition4.Actions.Add(actionSendInvalidHandleError);
 
       stateIdle.Transitions.Add((int) StateMachineSignals.Signals.OneClickPrintPort.OneClickPrintCatalogService.CloseCatalog.Request, transition4);
+
+      Transition transition6 = new Transition(null, null);
+
+      transition6.Actions.Add(actionSendInvalidHandleError);
+
+      stateIdle.Transitions.Add((int) StateMachineSignals.Signals.OneClickPrintPort.OneClickPrintCatalogService.ApplyConfiguration.Request, transition6);
       
       Transition transition5 = new Transition(null, stateRunning);
 

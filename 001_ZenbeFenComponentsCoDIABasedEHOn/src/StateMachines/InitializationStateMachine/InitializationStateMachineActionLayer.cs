@@ -123,6 +123,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
             {
                 service.Client.ResetStatusResponse(signalContainer.SignalIdentifier, new InvalidHandleException());
             }
+
+            if (signalContainer.StateMachineSignal == Signals.OneClickPrintPort.OneClickPrintCatalogService.ApplyConfiguration.Request)
+            {
+                service.Client.ApplyConfigurationResponse(signalContainer.SignalIdentifier, new InvalidHandleException());
+            }
         }
 
         /// <summary>
