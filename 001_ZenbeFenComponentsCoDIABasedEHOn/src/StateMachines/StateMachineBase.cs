@@ -33,18 +33,23 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Sta
             if (!isExecutionActive)
             {
                 isExecutionActive = true;
-                bool stateChanged = Execute();
-
-                if (!stateChanged)
+                try
                 {
-                    string failReason = "Signal " + signalContainer.StateMachineSignal.Name +
-                                        " is not supported by " + this.ToString() +
-                                        " state machine: " + signalContainer.SignalIdentifier + 
-                                        " in state: " + GetCurrentState();
-                    DbC.Fail(this, failReason);
-                }
+                    bool stateChanged = Execute();
 
-                isExecutionActive = false;
+                    if (!stateChanged)
+                    {
+                        string failReason = "Signal " + signalContainer.StateMachineSignal.Name +
+                                            " is not supported by " + this.ToString() +
+                                            " state machine: " + signalContainer.SignalIdentifier + 
+                                            " in state: " + GetCurrentState();
+                        DbC.Fail(this, failReason);
+                    }
+                }
+                finally
+                {
+                    isExecutionActive = false;
+                }
             }
         }
 
