@@ -121,7 +121,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers
 				}
 				else
 				{
-                    tmpNewItems.AddRange(catalogs[i].RootPrintItem);
+                    if (catalogs[i] != null)
+                    {
+                        tmpNewItems.AddRange(catalogs[i].RootPrintItem);
+                    }
 				}
 			}
 
@@ -268,6 +271,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers
 			{
 				for (int i = 0; i < catalogs.Count; i++)
 				{
+					if (catalogs[i] == null)
+					{
+						continue;
+					}
 					foreach (OneClickPrintCatalogService.OneClickPrintItem rootItem in catalogs[i].RootPrintItem)
 					{
 						if (this.CatalogContains(printItemId, rootItem))
@@ -293,7 +300,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.Managers
 		public bool IsCoverPage(PrintItemIdentifier identifier)
 		{
 			bool returnValue = false;
-			if (catalogs != null && catalogs.Count > 0 && catalogs[0].RootPrintItem != null && catalogs[0].RootPrintItem.Length > 0 && 
+			if (catalogs != null && catalogs.Count > 0 && catalogs[0] != null && catalogs[0].RootPrintItem != null && catalogs[0].RootPrintItem.Length > 0 && 
 				catalogs[0].RootPrintItem[0].Children != null && catalogs[0].RootPrintItem[0].Children.Length > 0)
 			{
 				if (catalogs[0].RootPrintItem[0].Children[0].Children != null)
