@@ -58,7 +58,7 @@ namespace ZenbeFen.Components.CoDIAbased.PrintControl
                     Log.Debug(_logger, "Configuration=" + xml);
                 }
 
-                byte[] ConfigurationByteArray = Encoding.UTF8.GetBytes(xml);
+                byte[] ConfigurationByteArray = File.ReadAllBytes(filename);
                 MemoryStream stream = new MemoryStream(ConfigurationByteArray);
 
                 XmlSerializer serializer = new XmlSerializer(typeof(PrintControlConfiguration));
@@ -133,6 +133,7 @@ namespace ZenbeFen.Components.CoDIAbased.PrintControl
                 RegistryKey rkKey = Registry.LocalMachine.OpenSubKey( "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Folders" );
                 DbC.Require( "ZenbeFen.Components.CoDIAbased.PrintControl", rkKey != null, "Cannot get the shell folders from the registry" );
                 object rkValue = rkKey.GetValue( "Common Documents" );
+                rkKey.Close();
                 DbC.Require( "ZenbeFen.Components.CoDIAbased.PrintControl", rkValue != null, "Cannot get the common document folder from the registry" );
                 String aPath = rkValue.ToString();
                 String aName = aPath + "\\Landezo+Dradalio\\DTM\\Export";
