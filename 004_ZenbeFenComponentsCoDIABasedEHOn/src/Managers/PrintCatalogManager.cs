@@ -612,7 +612,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.Managers
 
         private void PrintCatalogManager_PrintItemStatusChanged(PrintItemIdentifier printItemId, PrintStatus status)
         {
-            if( status == PrintStatus.SuccessfullyPrinted || status == PrintStatus.Failure  || status == PrintStatus.SuccessfullyClosed )
+            if( ( status == PrintStatus.SuccessfullyPrinted || status == PrintStatus.Failure  || status == PrintStatus.SuccessfullyClosed )
+                && closeSequenceIdentifier[printItemId] != null )
             {
                 CoRoutine.ContinueSequence((int)closeSequenceIdentifier[printItemId]);
             }
