@@ -242,9 +242,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.Managers
             this.Email = config.Email;
             this.Note = config.Note;
 
+            RegistryKey regCU = null;
             try
             {
-                RegistryKey regCU = Registry.CurrentUser.CreateSubKey(RegistryKey);
+                regCU = Registry.CurrentUser.CreateSubKey(RegistryKey);
                 regCU.SetValue("logopath", this.Logopath);
 
                 regCU.SetValue("user", this.User);
@@ -263,6 +264,13 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.Managers
             catch
             {
                 //If an error happens during the creation of a registry item, this method is not able to continue.
+            }
+            finally
+            {
+                if (regCU != null)
+                {
+                    regCU.Close();
+                }
             }
         }
 
