@@ -955,10 +955,9 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
 
 		public virtual bool GetDataSet(out DataSet dsFull, out DataSet dsCurrentCustomized)
 		{
-			// DataSet.Clone copies the table structure without rows, so both outputs are empty
-			// tables; InitDataSet must have been called first.
-			dsFull = dataSet.Clone();
-			dsCurrentCustomized = dataSet.Clone();
+			// InitDataSet must have been called first.
+			dsFull = dataSet.Copy();
+			dsCurrentCustomized = dataSet.Copy();
 
 			return true;
 		}
@@ -1511,8 +1510,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
 			// of its width falls outside the rectangle.
 			if(BorderThickness > 0)
 			{
-				Pen pen = new Pen(BorderColor, BorderThickness);
-				gr.DrawRectangle(pen, rectUsed.Left, rectUsed.Top, rectUsed.Width, rectUsed.Height);
+				using (Pen pen = new Pen(BorderColor, BorderThickness))
+				{
+					gr.DrawRectangle(pen, rectUsed.Left, rectUsed.Top, rectUsed.Width, rectUsed.Height);
+				}
 			}
 		}
 
