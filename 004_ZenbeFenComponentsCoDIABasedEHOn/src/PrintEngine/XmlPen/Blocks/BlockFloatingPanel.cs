@@ -612,7 +612,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
 
             if (this.AutosizeY)
             {
-                retVal.Height = rectParentBlock.Height + (retVal.Y - rectParentBlock.Y);
+                retVal.Height = rectParentBlock.Height - (retVal.Y - rectParentBlock.Y);
             }
 
             return retVal;
@@ -703,6 +703,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
                 }
             }
 
+            ArrayList arrDockRects = new ArrayList(arrChildRects);
             arrChildRects.Clear();
 
             this.PrivateProcessChildLayout(ref gr, ref arrChildRects, childBlocksLeft, childBlocksRight, childBlocksFill, EnumDockingType.Right, ref rectDrawRegion, localChildsRect, bStaticSizeXManuallySet);
@@ -723,11 +724,13 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
                 }
             }
 
+            arrDockRects.AddRange(arrChildRects);
             arrChildRects.Clear();
+            arrChildRects.AddRange(arrDockRects);
 
             this.PrivateProcessChildLayout(ref gr, ref arrChildRects, childBlocksLeft, childBlocksRight, childBlocksFill, EnumDockingType.Fill, ref rectDrawRegion, localChildsRect, bStaticSizeXManuallySet);
 
-            i1 = 0;
+            i1 = arrDockRects.Count;
             foreach (BlockFloatingPanel block in childBlocksFill)
             {
                 if (block != null)
