@@ -497,7 +497,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
 		public override bool GetDataSet(out DataSet dsFull, out DataSet dsCurrentCustomized)
 		{
 			// assign the available data to out variables
-			dsFull					= this.dataSet.Clone();
+			dsFull					= this.dataSet.Copy();
 			dsCurrentCustomized		= dsFull;
 
 			// all were triggered
