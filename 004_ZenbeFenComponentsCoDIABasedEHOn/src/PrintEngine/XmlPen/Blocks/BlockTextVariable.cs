@@ -147,6 +147,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
                     winRectDummy.Width = childBlocksSize.Width+1;
                 }
                 size = gr.MeasureString(strText, fnt, (int)winRectDummy.Width, sf);
+                sf.Dispose();
                 fnt.Dispose();
                 fnt = null;
 
@@ -283,6 +284,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
                 fnt = new Font(this.Font.FontFamily, fontSize, this.Font.Style);
 
                 gr.DrawString(strText, fnt, shBrush, rect, sf);
+                sf.Dispose();
                 DrawDummyLine(gr, rect.X, rect.Y);
 
                 fnt.Dispose();
