@@ -103,7 +103,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
 		public override bool GetDataSet(out DataSet dsFull, out DataSet dsCurrentCustomized)
 		{
 			// assign the available data to out variables
-			dsFull					= this.dataSet.Clone();
+			dsFull					= this.dataSet.Copy();
 			dsCurrentCustomized		= dsFull;
 
 			// all were triggered
@@ -499,7 +499,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
 			for (int column			= 0; column < this.numberOfColumns; column++)
 			{
 				RectangleF innerContainerRect = new RectangleF(
-					outerContainerRect.X + column * (outerContainerRect.Width + 2.0f * this.PrivateGetColumnSeparatorWidth(outerContainerRect.Width)),
+					outerContainerRect.X + column * (outerContainerRect.Width + this.PrivateGetColumnSeparatorWidth(outerContainerRect.Width)),
 					outerContainerRect.Y,
 					outerContainerRect.Width,
 					0);
@@ -540,13 +540,15 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
 				// Draw a separator line to the right of each column
 				if(column < this.numberOfColumns-1)
 				{
-					float xLine = innerContainerRect.Right + this.PrivateGetColumnSeparatorWidth(outerContainerRect.Width);
+					float xLine = innerContainerRect.Right + this.PrivateGetColumnSeparatorWidth(outerContainerRect.Width) / 2;
 
 					float yLineTop		= outerContainerRect.Top    + this.lineVerticalOffset;
 					float yLineBottom	= outerContainerRect.Bottom ;
 
-					Pen p = new Pen (Color.FromKnownColor(KnownColor.Gray));
-					gr.DrawLine (p, xLine, yLineTop, xLine, yLineBottom);
+					using (Pen p = new Pen (Color.FromKnownColor(KnownColor.Gray)))
+					{
+						gr.DrawLine (p, xLine, yLineTop, xLine, yLineBottom);
+					}
 				}
 			}
 
