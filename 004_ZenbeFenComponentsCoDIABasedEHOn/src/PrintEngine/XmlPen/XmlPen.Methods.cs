@@ -180,6 +180,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
                             }
                         }
                     }
+                    else
+                    {
+                        returnBlock = null;
+                    }
                 }
             }
 
