@@ -272,6 +272,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
 			}
 			catch(Exception ex)
 			{
+				if (null != schemaStream)
+				{
+					schemaStream.Close();
+				}
 				ValidationResult = ex.Message;
 				hasErrors = true;
 				return false;
@@ -287,20 +291,16 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
 			{
 				ValidationResult += "Loading Schema\r\n--------------------------\r\n";
         
-                xmlSchema = XmlSchema.Read(schemaStream, null);
+                xmlSchema = (schemaLoadingType == EnumXmlLoadingType.XmlAsText) ? XmlSchema.Read(new StringReader(xmlSchemaPath), null) : XmlSchema.Read(schemaStream, null);
                 XmlValidator.Schemas.Add(xmlSchema);
 			
 				XmlValidator.ValidationType = ValidationType.Schema;
-				// With no resolver, imported or included schemas and other external references are
-				// not fetched during validation.
-				XmlValidator.XmlResolver = null;
 			
 				ValidationResult += "Validation Started\r\n--------------------------\r\n";
                 XmlDoc = new XmlDocument();
                 XmlDoc.XmlResolver = null;
 				XmlDoc.Load(XmlValidator);
 				
-				hasErrors = false;
 				result = true;
 			}
 			catch (XmlException xmlEx) 
