@@ -294,6 +294,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui.GuiControls
 				e.Handled = true;
 				e.Graphics.FillRectangle( back, e.Bounds);
 				e.Graphics.DrawString(e.CellText, e.Appearance.Font, fore, e.Bounds, e.Appearance.GetStringFormat());
+				back.Dispose();
+				fore.Dispose();
 				e.Handled = true;
 			}
 		}
