@@ -1292,7 +1292,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui
 				{
 					TitlePageConfigControl configControl = new TitlePageConfigControl();
 
-					configControl.ConfigurationChanged += _commonConfigurationChanged;
+					configControl.ConfigurationChanged += _extendedConfigurationChanged;
 				
 					configControl.Initialize(
 						node.PrintItem.Configuration, 
@@ -1313,18 +1313,20 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui
 		/// </summary>
 		private void SaveBtnClicked(object sender, System.EventArgs e)
 		{
-			SaveFileDialog dialog = new SaveFileDialog(); 
-			dialog.AddExtension  = true;
-			dialog.CheckPathExists = true; 
-			dialog.Filter        = "PDF documents(*.pdf)|*.pdf";
-			dialog.FilterIndex   = 0;
-			dialog.Title         = _SaveFileDialogTitle;
-
-			DialogResult result = dialog.ShowDialog();
-
-			if (result == DialogResult.OK)
+			using (SaveFileDialog dialog = new SaveFileDialog())
 			{
-				SavePdf(dialog.FileName);
+				dialog.AddExtension  = true;
+				dialog.CheckPathExists = true; 
+				dialog.Filter        = "PDF documents(*.pdf)|*.pdf";
+				dialog.FilterIndex   = 0;
+				dialog.Title         = _SaveFileDialogTitle;
+
+				DialogResult result = dialog.ShowDialog();
+
+				if (result == DialogResult.OK)
+				{
+					SavePdf(dialog.FileName);
+				}
 			}
 		}
 
