@@ -92,7 +92,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui
         /// <summary>
         /// WndProc uses this delegate to run ResizeChild later, through BeginInvoke.
         /// </summary>
-        private unsafe delegate void ResizeChildDelegate(WINDOWPOS* wpos);
+        private delegate void ResizeChildDelegate(WINDOWPOS wpos);
 
         /// <summary>
         /// UpdateAppearance uses this delegate to queue itself for the UI thread when it is called
@@ -620,6 +620,15 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui
 
         #region Overrided methods
         /// <summary>
+        /// Runs ResizeChild on a copy of the window position record, which stays valid after the
+        /// message has returned.
+        /// </summary>
+        private unsafe void ResizeChild(WINDOWPOS wpos)
+        {
+            ResizeChild(&wpos);
+        }
+
+        /// <summary>
         /// Pauses redraw on the child, moves it to 0,0 with the proposed size, then resumes redraw
         /// and invalidates the whole tree. For example, a proposed 900×640 while the control is
         /// 880×608 gives the child 900×640. This is done only when the sole child is a Panel.
@@ -663,7 +672,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Gui
                         {
                             // For a resize, the child update is queued and the message is
                             // swallowed, so the base handler does not see it.
-                            this.BeginInvoke(new ResizeChildDelegate( this.ResizeChild ), m.LParam );
+                            this.BeginInvoke(new ResizeChildDelegate( this.ResizeChild ), *DLGRECT );
                             return;
                         }
                     }
