@@ -270,8 +270,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
                    img = Image.FromStream(msData);
                             
                 }
-                catch { }
-                finally
+                catch
                 {
                     msData.Close();
                 }
