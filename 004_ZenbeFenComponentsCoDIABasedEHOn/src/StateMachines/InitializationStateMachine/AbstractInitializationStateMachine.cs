@@ -247,6 +247,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachine
             transition.Actions.Add( actionSendInvalidHandleError );
             stateIdle.Transitions.Add( (int)StateMachineSignals.Signals.OneClickPrintPort.OneClickPrintCatalogService.CloseCatalog.Request, transition );
 
+            // Idle -> <CatalogService.ApplyConfiguration> -> Idle { SendInvalidHandleError }
+            transition = new Transition( null, null );
+            transition.Actions.Add( actionSendInvalidHandleError );
+            stateIdle.Transitions.Add( (int)StateMachineSignals.Signals.OneClickPrintPort.OneClickPrintCatalogService.ApplyConfiguration.Request, transition );
+
             // Idle -> <CatalogService.OpenCatalog> -> Running { SaveEntryActionParameters }
             transition = new Transition( null, stateRunning );
             transition.Actions.Add( actionSaveEntryActionParameters );

@@ -227,6 +227,13 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachine
                     signalContainer.SignalIdentifier,
                     new OneClickPrintCatalogService.InvalidHandleException());
             }
+
+            if (signalContainer.StateMachineSignal == Signals.OneClickPrintPort.OneClickPrintCatalogService.ApplyConfiguration.Request)
+            {
+                provider.Client.ApplyConfigurationResponse(
+                    signalContainer.SignalIdentifier,
+                    new OneClickPrintCatalogService.InvalidHandleException());
+            }
         }
 
         /// <summary>
