@@ -53,18 +53,23 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.StateMachine
             {
                 this.isExecutionActive = true;
 
-                bool signalIsExecuted = this.Execute();
-
-                if (!signalIsExecuted)
+                try
                 {
-                    string message = "Signal " + signalContainer.StateMachineSignal.Name +
-                                     " is not supported by " + this.ToString() +
-                                     " state machine: " + signalContainer.SignalIdentifier.ToString() +
-                                     " in state: " + this.GetCurrentState();
-                    DbC.Fail(this, message);
-                }
+                    bool signalIsExecuted = this.Execute();
 
-                this.isExecutionActive = false;
+                    if (!signalIsExecuted)
+                    {
+                        string message = "Signal " + signalContainer.StateMachineSignal.Name +
+                                         " is not supported by " + this.ToString() +
+                                         " state machine: " + signalContainer.SignalIdentifier.ToString() +
+                                         " in state: " + this.GetCurrentState();
+                        DbC.Fail(this, message);
+                    }
+                }
+                finally
+                {
+                    this.isExecutionActive = false;
+                }
             }
         }
 
