@@ -110,6 +110,20 @@ namespace OneClickPrint.Tests
         }
 
         [Fact]
+        public void ConfigurationIsReadInTheEncodingItDeclares()
+        {
+            string configuration = TempFile(".xml");
+            File.WriteAllText(configuration, "<?xml version=\"1.0\" encoding=\"iso-8859-1\"?><PrintControlConfiguration><ButtonText>" +
+                "<Idle ResourceNamespace=\"PrintControl\" ResourceId=\"Export\" DefaultText=\"Gerätedaten exportieren\" /></ButtonText></PrintControlConfiguration>",
+                System.Text.Encoding.GetEncoding("iso-8859-1"));
+            var other = new Plugin(new PluginInfo { Label = "Other" }, "en", PluginHost.DeviceTypeRootPath, new CoDIA.Infrastructure.Localization.ResourceManager(), DeviceModelValues.Open(server));
+            PrintControl german = Ui(() => { var c = new PrintControl(); window.Controls.Add(c); return c; });
+
+            Assert.True(PluginHost.Connect(german, other, configuration));
+            Assert.Equal("Gerätedaten exportieren", Ui(() => german.Text));
+        }
+
+        [Fact]
         public void ExportToHtmlWritesTheDeviceValues()
         {
             string html = File.ReadAllText(Export(TempFile(".html")));
