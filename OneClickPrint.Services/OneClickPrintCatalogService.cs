@@ -187,58 +187,58 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Services.OneClickPrint
         PreparePrinting,
         Printing,
         PrintingCanceled,
-        /// <summary>Shown as "Initialization failed"; 002 and 004 also set it when printing fails.</summary>
+        /// <summary>Shown as "Initialization failed"; Manager and TitlePage also set it when printing fails.</summary>
         Error,
         ErrorPrinting,
         PrintingSuccessful,
         Closed,
 
-        // Tested only: 001 waits to close while Canceling*, 002 skips items in Wait or Deleting.
+        // Tested only: DeviceModelAdapter waits to close while Canceling*, Manager skips items in Wait or Deleting.
         Canceling,
         CancelingWithError,
         Wait,
         Deleting,
 
         // Aliases.
-        /// <summary>004 before its items are initialized.</summary>
+        /// <summary>TitlePage before its items are initialized.</summary>
         Undefined = Unknown,
-        /// <summary>002 before a module is initialized (must differ from the modules' final statuses, 002 waits on it).</summary>
+        /// <summary>Manager before a module is initialized (must differ from the modules' final statuses, Manager waits on it).</summary>
         NotInitialized = Initialization,
-        /// <summary>002 while a module is initialized (same rule as NotInitialized).</summary>
+        /// <summary>Manager while a module is initialized (same rule as NotInitialized).</summary>
         AsksFatherForEnorcedStatus = Initialization,
-        /// <summary>001 item available.</summary>
+        /// <summary>DeviceModelAdapter item available.</summary>
         Available = Initialized,
-        /// <summary>004 initialization result; ResetStatus returns to it.</summary>
+        /// <summary>TitlePage initialization result; ResetStatus returns to it.</summary>
         Ready = Initialized,
-        /// <summary>002 root item after initialization and reset.</summary>
+        /// <summary>Manager root item after initialization and reset.</summary>
         Printable = Initialized,
-        /// <summary>001 initialization result.</summary>
+        /// <summary>DeviceModelAdapter initialization result.</summary>
         Unavailable = NotAvailable,
-        /// <summary>002 before PreparePrintRequest.</summary>
+        /// <summary>Manager before PreparePrintRequest.</summary>
         Loading = PreparePrinting,
-        /// <summary>004 while preparing.</summary>
+        /// <summary>TitlePage while preparing.</summary>
         InProgress = PreparePrinting,
-        /// <summary>004 close waits while Preparing or Printing.</summary>
+        /// <summary>TitlePage close waits while Preparing or Printing.</summary>
         Preparing = PreparePrinting,
-        /// <summary>001 while preparing and printing pages.</summary>
+        /// <summary>DeviceModelAdapter while preparing and printing pages.</summary>
         PrintingInProgress = Printing,
-        /// <summary>001 and 002 after a cancel.</summary>
+        /// <summary>DeviceModelAdapter and Manager after a cancel.</summary>
         Canceled = PrintingCanceled,
-        /// <summary>001 (must differ from Canceled and Failure, 001 switches on them).</summary>
+        /// <summary>DeviceModelAdapter (must differ from Canceled and Failure, DeviceModelAdapter switches on them).</summary>
         CanceledWithError = ErrorPrinting,
-        /// <summary>001 after a failed print.</summary>
+        /// <summary>DeviceModelAdapter after a failed print.</summary>
         PrintingError = ErrorPrinting,
-        /// <summary>001 and 004 close end states; 004 itself sets Error when printing fails.</summary>
+        /// <summary>DeviceModelAdapter and TitlePage close end states; TitlePage itself sets Error when printing fails.</summary>
         Failure = Error,
-        /// <summary>001 and 004 after a successful print.</summary>
+        /// <summary>DeviceModelAdapter and TitlePage after a successful print.</summary>
         Printed = PrintingSuccessful,
-        /// <summary>002 after a successful print.</summary>
+        /// <summary>Manager after a successful print.</summary>
         Done = PrintingSuccessful,
-        /// <summary>004 close resumes on it; 004 itself sets Printed.</summary>
+        /// <summary>TitlePage close resumes on it; TitlePage itself sets Printed.</summary>
         SuccessfullyPrinted = PrintingSuccessful,
-        /// <summary>004 after closing an item.</summary>
+        /// <summary>TitlePage after closing an item.</summary>
         ReadyToBeClosed = Closed,
-        /// <summary>004 close resumes on it.</summary>
+        /// <summary>TitlePage close resumes on it.</summary>
         SuccessfullyClosed = Closed
     }
 

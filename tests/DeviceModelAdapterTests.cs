@@ -12,7 +12,7 @@ using static OneClickPrint.Tests.RecordingClient;
 
 namespace OneClickPrint.Tests
 {
-    /// <summary>The DeviceModelAdapter module (001) through its port, as the Manager uses it, reading the device model.</summary>
+    /// <summary>The DeviceModelAdapter module through its port, as the Manager uses it, reading the device model.</summary>
     public class DeviceModelAdapterTests
     {
         private class ForeignHandle : OneClickPrintCatalogHandle { }

@@ -22,7 +22,7 @@ using static OneClickPrint.Tests.PageText;
 
 namespace OneClickPrint.Tests
 {
-    /// <summary>The GUI (005) in a window as the start builds it: its presentation area over the runtime's modules.</summary>
+    /// <summary>The GUI in a window as the start builds it: its presentation area over the runtime's modules.</summary>
     public class GuiTests : IDisposable
     {
         private readonly ApplicationServer server = Host.Start("ApplicationServerConf.xml");

@@ -17,7 +17,7 @@ using static OneClickPrint.Tests.RecordingClient;
 
 namespace OneClickPrint.Tests
 {
-    /// <summary>The Manager (002) through its UserInterfacePort, as the GUI uses it, over the modules the runtime starts.</summary>
+    /// <summary>The Manager through its UserInterfacePort, as the GUI uses it, over the modules the runtime starts.</summary>
     public class ManagerTests
     {
         private const string Configuration = "ManagerConf.xml";

@@ -14,7 +14,7 @@ using static OneClickPrint.Tests.PageText;
 
 namespace OneClickPrint.Tests
 {
-    /// <summary>The PrintControl plug-in (003) in a window of its own, connected on the device model as the start connects it.</summary>
+    /// <summary>The PrintControl plug-in in a window of its own, connected on the device model as the start connects it.</summary>
     public class PrintControlTests : IDisposable
     {
         private readonly ApplicationServer server = Host.Start("ApplicationServerConf.xml");

@@ -10,7 +10,7 @@ using static OneClickPrint.Tests.RecordingClient;
 
 namespace OneClickPrint.Tests
 {
-    /// <summary>The TitlePage module (004) through its port, as the Manager uses it.</summary>
+    /// <summary>The TitlePage module through its port, as the Manager uses it.</summary>
     public class TitlePageTests
     {
         [Fact]

@@ -1,6 +1,6 @@
 // Part of the CoDIA stand-in: the device services a device model provides besides DataAccess – base subscription,
 // transaction management and parameter block data transfer – with their CoDIA clients, written from how the
-// DeviceModelAdapter (001) calls them: called members only. Clients turn answers into sequence continuations and
+// DeviceModelAdapter calls them: called members only. Clients turn answers into sequence continuations and
 // notifications into events.
 using global::System;
 using CoDIA.BasicDataTypes;

@@ -1,5 +1,5 @@
 // Stand-in for the host's DTM business object (component t_DtmBusinessObject) with its messaging port PORT_MESSAGING:
-// the OneClickPrint GUI (005) requires its messaging service but calls none of its members, so the service has none.
+// the OneClickPrint GUI requires its messaging service but calls none of its members, so the service has none.
 using CoDIA.Frameworks.DeviceApplicationModules.BasicBaseModules;
 using CoDIA.Frameworks.DeviceApplicationModules.DeviceApplicationModuleBuilder.Interfaces;
 using CoDIA.Frameworks.DeviceApplicationModules.DeviceApplicationModuleBuilder.Interfaces.Attributes;

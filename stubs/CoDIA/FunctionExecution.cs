@@ -1,6 +1,6 @@
 // Stand-in for CoDIA's function execution service (the server and client interfaces, the function identifier,
 // parameter, handle and result base types, its exceptions and the client class that turns answers into sequence
-// continuations and events), written from how the OneClickPrint Manager (002) serves it and the GUI (005) calls it:
+// continuations and events), written from how the OneClickPrint Manager serves it and the GUI calls it:
 // called members only.
 using global::System;
 using CoDIA.Infrastructure.AsynchronousExecution;

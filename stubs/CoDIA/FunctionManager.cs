@@ -1,4 +1,4 @@
-// Stand-in for the host's function manager (component t_FunctionManager), written from how the OneClickPrint GUI (005)
+// Stand-in for the host's function manager (component t_FunctionManager), written from how the OneClickPrint GUI
 // uses it: through its port PORT_FUNCTIONMANAGEMENT a GUI invokes and cancels functions. The manager hands each request
 // on to the function service of the module that provides the functions (the port its alias FunctionProviderPort is
 // connected to in the host's configuration) and the provider's answers, progress and finish back to the client that

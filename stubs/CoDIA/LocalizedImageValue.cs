@@ -1,5 +1,5 @@
 // Part of the CoDIA stand-in: a device object's image value (an image named by resource namespace and id), as the
-// PrintControl (003) reads its button image through its plug-in's subscription.
+// PrintControl reads its button image through its plug-in's subscription.
 using global::System;
 using CoDIA.Infrastructure.Localization;
 

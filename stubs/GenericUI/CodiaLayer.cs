@@ -1,4 +1,4 @@
-// Stand-in for ZenbeFen GenericUI's CoDIA layer of the DTM bridge, written from how the OneClickPrint GUI (005) calls
+// Stand-in for ZenbeFen GenericUI's CoDIA layer of the DTM bridge, written from how the OneClickPrint GUI calls
 // it: the control port a GUI module's main port derives from (the runtime makes a [ControlPort] class as the module's
 // main port and connects the services it requires), the aliases of the services every control port requires, and the
 // bridge that hands the port, the host's resource manager, the function manager's function service and the UI thread

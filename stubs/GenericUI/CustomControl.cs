@@ -1,5 +1,5 @@
 // Stand-in for ZenbeFen GenericUI's custom control interfaces (GenericInterfaces.CustomControl): what a plug-in
-// control gets from its host (IPlugin) and what the host calls on it (IPluginConnector), written from 003's calls.
+// control gets from its host (IPlugin) and what the host calls on it (IPluginConnector), written from the PrintControl's calls.
 using System;
 using System.Drawing;
 using System.Threading;

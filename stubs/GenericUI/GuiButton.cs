@@ -1,5 +1,5 @@
 // Stand-in for ZenbeFen GenericUI's DevExpress-based button (Presentation.DxControls.Controls.GuiButton): a WinForms
-// button with the members 003 uses: tool tip, image alignment, best fit and its element in the host's arrangement.
+// button with the members the PrintControl uses: tool tip, image alignment, best fit and its element in the host's arrangement.
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;

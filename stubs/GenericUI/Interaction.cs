@@ -1,5 +1,5 @@
 // Stand-in for ZenbeFen GenericUI's interaction between a DTM's GUI controls, written from how the OneClickPrint GUI
-// (005) calls it: the interaction manager with which each control registers (it hands a new control the DTM bridge in
+// calls it: the interaction manager with which each control registers (it hands a new control the DTM bridge in
 // an initialize-data-control message and passes messages on to the other controls), the messages, the control
 // interface, and the host's IDisposedProperty.
 using System;

@@ -1,7 +1,7 @@
 // Stand-in for the SanfordStateMachine wrapper (state machine base, signals and signal container over the Sanford
-// toolkit) that the OneClickPrint Manager (002) imports, written from how 002 calls it (called members only); it
-// works like the product copies 001 and 004 carry of the same three classes, which are internal to those modules.
-// Also holds markers for namespaces 002 imports without using anything from them.
+// toolkit) that the OneClickPrint Manager imports, written from how the Manager calls it (called members only); it
+// works like the product copies the DeviceModelAdapter and the TitlePage carry of the same three classes, which are internal to those modules.
+// Also holds markers for namespaces the Manager imports without using anything from them.
 using System;
 using System.Collections;
 using CoDIA.Infrastructure.DesignByContract;
