@@ -243,7 +243,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 		{
 			id = string.Empty;
 			string label = menu.Label;
-			bool flag = false;
+			bool success = false;
 			if (HasParameters(menu))
 			{
 				DataTable dataTable = dataSet.Tables["Menu"];
@@ -260,7 +260,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 				try
 				{
 					dataTable.Rows.Add(dataRow);
-					flag = true;
+					success = true;
 				}
 				catch
 				{
@@ -268,9 +268,9 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 			}
 			else
 			{
-				flag = true;
+				success = true;
 			}
-			return flag;
+			return success;
 		}
 
 		private bool HasParameters(DataItemInformation menu)
