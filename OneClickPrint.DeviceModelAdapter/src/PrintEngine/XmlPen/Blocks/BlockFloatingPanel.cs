@@ -42,29 +42,29 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 
         public override bool Initialize(XmlNode xmlBlockDef)
         {
-            bool flag = base.Initialize(xmlBlockDef);
+            bool retVal = base.Initialize(xmlBlockDef);
             if (this.AutosizeX && this.position.Width == 0f)
             {
                 this.position.Width = 100f;
                 this.UseFixedCoordinatesDX = false;
             }
-            XmlNode xmlNodes = XmlPenTemplateLoader.GetNode("Parameters/Coordinates", xmlBlockDef);
-            if (xmlNodes == null)
+            XmlNode xmlCoordinatesNode = XmlPenTemplateLoader.GetNode("Parameters/Coordinates", xmlBlockDef);
+            if (xmlCoordinatesNode == null)
             {
-                return flag;
+                return retVal;
             }
-            string attribute = XmlPenTemplateLoader.GetAttribute(xmlNodes, "docking", string.Empty);
-            this.InitDockingType(attribute);
-            attribute = XmlPenTemplateLoader.GetAttribute(xmlNodes, "verticaldocking", string.Empty);
-            this.InitVerticalDockingType(attribute);
-            return flag;
+            string strDockingType = XmlPenTemplateLoader.GetAttribute(xmlCoordinatesNode, "docking", string.Empty);
+            this.InitDockingType(strDockingType);
+            strDockingType = XmlPenTemplateLoader.GetAttribute(xmlCoordinatesNode, "verticaldocking", string.Empty);
+            this.InitVerticalDockingType(strDockingType);
+            return retVal;
         }
 
         public override RectangleF GetDrawingSize(ref Graphics gr, RectangleF childBlocksSize, bool clippedByParent, out bool outOfDrawingArea)
         {
-            ArrayList arrayLists = null;
-            RectangleF rectangle = this.GetRectangle(ref arrayLists, ref gr, childBlocksSize, clippedByParent, out outOfDrawingArea);
-            return rectangle;
+            ArrayList arrChildRects = null;
+            RectangleF retVal = this.GetRectangle(ref arrChildRects, ref gr, childBlocksSize, clippedByParent, out outOfDrawingArea);
+            return retVal;
         }
 
         public override void DrawBlock(ref Graphics gr, RectangleF rectDrawRegion, PointF offset)
@@ -83,10 +83,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             {
                 return false;
             }
-            bool flag = false;
+            bool retVal = false;
             if (base.Childs.Count == 0)
             {
-                flag = base.AddChildBlock(block);
+                retVal = base.AddChildBlock(block);
             }
             else
             {
@@ -96,10 +96,10 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                 }
                 if (base.Childs.Count == 1 && ((BlockBase)base.Childs[0]).Type == BlockType.FloatingPanel)
                 {
-                    flag = base.AddChildBlock(block);
+                    retVal = base.AddChildBlock(block);
                 }
             }
-            return flag;
+            return retVal;
         }
 
         private static void ProcessVerticalDocking(BlockFloatingPanel block, ref RectangleF rectBlock, RectangleF rectBlockRef)
@@ -119,8 +119,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             }
             try
             {
-                object obj = Enum.Parse(typeof(DockingType), strDockingType, false);
-                this.dockingType = (DockingType)obj;
+                object parsedDockingType = Enum.Parse(typeof(DockingType), strDockingType, false);
+                this.dockingType = (DockingType)parsedDockingType;
             }
             catch
             {
@@ -136,8 +136,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             }
             try
             {
-                object obj = Enum.Parse(typeof(VerticalDockingType), strDockingType, false);
-                this.verticalDockingType = (VerticalDockingType)obj;
+                object parsedVerticalDockingType = Enum.Parse(typeof(VerticalDockingType), strDockingType, false);
+                this.verticalDockingType = (VerticalDockingType)parsedVerticalDockingType;
             }
             catch
             {
@@ -147,8 +147,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
         private RectangleF GetRectangle(ref ArrayList arrChildRects, ref Graphics gr, RectangleF parentBlock, bool clippedByParent, out bool outOfDrawingArea)
         {
             arrChildRects = null;
-            RectangleF floatingRectangle = (this.IsFloatingLayout() ? this.GetFloatingRectangle(ref arrChildRects, ref gr, parentBlock, clippedByParent, out outOfDrawingArea) : this.GetFixedRectangle(ref arrChildRects, ref gr, parentBlock, clippedByParent, out outOfDrawingArea));
-            return floatingRectangle;
+            RectangleF retVal = (this.IsFloatingLayout() ? this.GetFloatingRectangle(ref arrChildRects, ref gr, parentBlock, clippedByParent, out outOfDrawingArea) : this.GetFixedRectangle(ref arrChildRects, ref gr, parentBlock, clippedByParent, out outOfDrawingArea));
+            return retVal;
         }
 
         private bool IsFloatingLayout()
@@ -158,71 +158,71 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 
         private RectangleF GetFixedRectangle(ref ArrayList arrChildRects, ref Graphics gr, RectangleF parentBlock, bool clippedByParent, out bool outOfDrawingArea)
         {
-            bool flag;
-            bool flag1;
+            bool allowAutosize;
+            bool childOutOfDrawingArea;
             arrChildRects = new ArrayList();
             outOfDrawingArea = false;
-            RectangleF rectangleF = this.ExecuteResizing(parentBlock, false, out flag);
+            RectangleF retVal = this.ExecuteResizing(parentBlock, false, out allowAutosize);
             if (base.Childs.Count > 0)
             {
-                BlockBase item = (BlockBase)base.Childs[0];
+                BlockBase blockChild = (BlockBase)base.Childs[0];
                 if (base.dataSet != null)
                 {
-                    item.InitDataSet(ref base.dataSet);
+                    blockChild.InitDataSet(ref base.dataSet);
                 }
-                RectangleF rectangleF1 = rectangleF;
-                if (this.AutosizeX && !flag)
+                RectangleF rectBlockChild = retVal;
+                if (this.AutosizeX && !allowAutosize)
                 {
                     if (this.dockingType != DockingType.Right)
                     {
-                        rectangleF.Width = rectangleF.Width + parentBlock.Right - rectangleF.Right;
+                        retVal.Width = retVal.Width + parentBlock.Right - retVal.Right;
                     }
                     else
                     {
-                        rectangleF.X = parentBlock.X;
-                        rectangleF.Width = parentBlock.Width;
+                        retVal.X = parentBlock.X;
+                        retVal.Width = parentBlock.Width;
                     }
                 }
-                RectangleF drawingSize = item.GetDrawingSize(ref gr, rectangleF, clippedByParent, out flag1);
-                if (this.AutosizeX && !flag)
+                RectangleF rectChild = blockChild.GetDrawingSize(ref gr, retVal, clippedByParent, out childOutOfDrawingArea);
+                if (this.AutosizeX && !allowAutosize)
                 {
-                    rectangleF = rectangleF1;
+                    retVal = rectBlockChild;
                     if (this.dockingType == DockingType.Right)
                     {
-                        drawingSize.X = rectangleF1.Right - drawingSize.Width;
+                        rectChild.X = rectBlockChild.Right - rectChild.Width;
                     }
                 }
-                arrChildRects.Add(drawingSize);
+                arrChildRects.Add(rectChild);
                 if (this.AutosizeY)
                 {
-                    rectangleF.Height = rectangleF.Height + drawingSize.Bottom - rectangleF.Bottom;
+                    retVal.Height = retVal.Height + rectChild.Bottom - retVal.Bottom;
                 }
                 if (this.AutosizeX)
                 {
                     if (this.dockingType != DockingType.Right)
                     {
-                        if (rectangleF.Right < drawingSize.Right)
+                        if (retVal.Right < rectChild.Right)
                         {
-                            flag1 = true;
+                            childOutOfDrawingArea = true;
                         }
                     }
-                    else if (rectangleF.X > drawingSize.X)
+                    else if (retVal.X > rectChild.X)
                     {
-                        flag1 = true;
+                        childOutOfDrawingArea = true;
                     }
                 }
-                if (!flag1 || !this.AutosizeX)
+                if (!childOutOfDrawingArea || !this.AutosizeX)
                 {
-                    if (flag)
+                    if (allowAutosize)
                     {
                         if (this.dockingType != DockingType.Right)
                         {
-                            rectangleF.Width = rectangleF.Width - (rectangleF.Right - drawingSize.Right);
+                            retVal.Width = retVal.Width - (retVal.Right - rectChild.Right);
                         }
                         else
                         {
-                            rectangleF.X = rectangleF.Right - drawingSize.Width;
-                            rectangleF.Width = drawingSize.Width;
+                            retVal.X = retVal.Right - rectChild.Width;
+                            retVal.Width = rectChild.Width;
                         }
                     }
                 }
@@ -232,55 +232,55 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                     {
                         if (this.dockingType != DockingType.Right)
                         {
-                            rectangleF.Width = rectangleF.Width + drawingSize.Right - rectangleF.Right;
+                            retVal.Width = retVal.Width + rectChild.Right - retVal.Right;
                         }
                         else
                         {
-                            rectangleF.X = drawingSize.X;
-                            rectangleF.Width = drawingSize.Width;
+                            retVal.X = rectChild.X;
+                            retVal.Width = rectChild.Width;
                         }
                     }
-                    if (!flag)
+                    if (!allowAutosize)
                     {
                         outOfDrawingArea = true;
                     }
                 }
             }
-            RectangleF rectangleF2 = this.RecalculateDrawingRegion(this.position, parentBlock, false);
-            if (!rectangleF2.Contains(rectangleF))
+            RectangleF rectDraw = this.RecalculateDrawingRegion(this.position, parentBlock, false);
+            if (!rectDraw.Contains(retVal))
             {
                 outOfDrawingArea = true;
             }
-            return rectangleF;
+            return retVal;
         }
 
         private RectangleF GetFloatingRectangle(ref ArrayList arrChildRects, ref Graphics gr, RectangleF parentBlock, bool clippedByParent, out bool outOfDrawingArea)
         {
             arrChildRects = new ArrayList();
-            bool flag;
-            RectangleF rectangleF = this.ExecuteResizing(parentBlock, false, out flag);
+            bool allowAutosize;
+            RectangleF retVal = this.ExecuteResizing(parentBlock, false, out allowAutosize);
             outOfDrawingArea = false;
-            RectangleF rectangleF1 = rectangleF;
-            ArrayList arrayLists = new ArrayList();
-            ArrayList arrayLists1 = new ArrayList();
-            ArrayList arrayLists2 = new ArrayList();
+            RectangleF localChildsRect = retVal;
+            ArrayList arrChildsFill = new ArrayList();
+            ArrayList arrChildsLeft = new ArrayList();
+            ArrayList arrChildsRight = new ArrayList();
             foreach (BlockFloatingPanel child in base.Childs)
             {
                 switch (child.DockingType)
                 {
                     case DockingType.Left:
                         {
-                            arrayLists1.Add(child);
+                            arrChildsLeft.Add(child);
                             continue;
                         }
                     case DockingType.Right:
                         {
-                            arrayLists2.Add(child);
+                            arrChildsRight.Add(child);
                             continue;
                         }
                     case DockingType.Fill:
                         {
-                            arrayLists.Add(child);
+                            arrChildsFill.Add(child);
                             continue;
                         }
                     default:
@@ -289,128 +289,127 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                         }
                 }
             }
-            BlockFloatingPanel[] blockFloatingPanelArray = (BlockFloatingPanel[])arrayLists.ToArray(typeof(BlockFloatingPanel));
-            BlockFloatingPanel[] blockFloatingPanelArray1 = (BlockFloatingPanel[])arrayLists1.ToArray(typeof(BlockFloatingPanel));
-            BlockFloatingPanel[] blockFloatingPanelArray2 = (BlockFloatingPanel[])arrayLists2.ToArray(typeof(BlockFloatingPanel));
-            this.ProcessChildLayout(ref gr, ref arrChildRects, blockFloatingPanelArray1, blockFloatingPanelArray2, blockFloatingPanelArray, DockingType.Left, ref rectangleF1, rectangleF, flag);
-            this.ProcessChildLayout(ref gr, ref arrChildRects, blockFloatingPanelArray1, blockFloatingPanelArray2, blockFloatingPanelArray, DockingType.Right, ref rectangleF1, rectangleF, flag);
-            this.ProcessChildLayout(ref gr, ref arrChildRects, blockFloatingPanelArray1, blockFloatingPanelArray2, blockFloatingPanelArray, DockingType.Fill, ref rectangleF1, rectangleF, flag);
-            RectangleF item = (RectangleF)arrChildRects[0];
+            BlockFloatingPanel[] childBlocksFill = (BlockFloatingPanel[])arrChildsFill.ToArray(typeof(BlockFloatingPanel));
+            BlockFloatingPanel[] childBlocksLeft = (BlockFloatingPanel[])arrChildsLeft.ToArray(typeof(BlockFloatingPanel));
+            BlockFloatingPanel[] childBlocksRight = (BlockFloatingPanel[])arrChildsRight.ToArray(typeof(BlockFloatingPanel));
+            this.ProcessChildLayout(ref gr, ref arrChildRects, childBlocksLeft, childBlocksRight, childBlocksFill, DockingType.Left, ref localChildsRect, retVal, allowAutosize);
+            this.ProcessChildLayout(ref gr, ref arrChildRects, childBlocksLeft, childBlocksRight, childBlocksFill, DockingType.Right, ref localChildsRect, retVal, allowAutosize);
+            this.ProcessChildLayout(ref gr, ref arrChildRects, childBlocksLeft, childBlocksRight, childBlocksFill, DockingType.Fill, ref localChildsRect, retVal, allowAutosize);
+            RectangleF rectChildsUnion = (RectangleF)arrChildRects[0];
             for (int i = 1; i < arrChildRects.Count; i++)
             {
-                item = RectangleF.Union(item, (RectangleF)arrChildRects[i]);
+                rectChildsUnion = RectangleF.Union(rectChildsUnion, (RectangleF)arrChildRects[i]);
             }
             if (this.AutosizeY)
             {
-                rectangleF.Height = item.Height;
-                rectangleF.Y = item.Y;
+                retVal.Height = rectChildsUnion.Height;
+                retVal.Y = rectChildsUnion.Y;
             }
-            bool flag1 = false;
-            if (this.AutosizeX && !rectangleF.Contains(item))
+            bool childsOutOfDrawingArea = false;
+            if (this.AutosizeX && !retVal.Contains(rectChildsUnion))
             {
-                flag1 = true;
+                childsOutOfDrawingArea = true;
             }
-            if (!flag1 || !this.AutosizeX)
+            if (!childsOutOfDrawingArea || !this.AutosizeX)
             {
-                if (flag)
+                if (allowAutosize)
                 {
-                    rectangleF.X = item.X;
-                    rectangleF.Width = item.Width;
+                    retVal.X = rectChildsUnion.X;
+                    retVal.Width = rectChildsUnion.Width;
                 }
             }
             else
             {
                 if (!clippedByParent)
                 {
-                    rectangleF.Width = rectangleF.Width + item.Right - rectangleF.Right;
+                    retVal.Width = retVal.Width + rectChildsUnion.Right - retVal.Right;
                 }
-                if (!flag)
+                if (!allowAutosize)
                 {
                     outOfDrawingArea = true;
                 }
             }
-            return rectangleF;
+            return retVal;
         }
 
         private void ProcessChildLayout(ref Graphics gr, ref ArrayList arrChildRects, BlockFloatingPanel[] blocksDockingLeft, BlockFloatingPanel[] blocksDockingRight, BlockFloatingPanel[] blocksDockingFill, DockingType dockType, ref RectangleF rectBlock, RectangleF rectBlockRef, bool allowAutosize)
         {
-            BlockFloatingPanel[] blockFloatingPanelArray = null;
+            BlockFloatingPanel[] blocksDocking = null;
             switch (dockType)
             {
                 case DockingType.Left:
                     {
-                        blockFloatingPanelArray = blocksDockingLeft;
+                        blocksDocking = blocksDockingLeft;
                         break;
                     }
                 case DockingType.Right:
                     {
-                        blockFloatingPanelArray = blocksDockingRight;
+                        blocksDocking = blocksDockingRight;
                         break;
                     }
                 case DockingType.Fill:
                     {
-                        blockFloatingPanelArray = blocksDockingFill;
+                        blocksDocking = blocksDockingFill;
                         break;
                     }
             }
-            BlockFloatingPanel[] blockFloatingPanelArray1 = blockFloatingPanelArray;
-            for (int i = 0; i < blockFloatingPanelArray1.Length; i++)
+            for (int i = 0; i < blocksDocking.Length; i++)
             {
-                BlockFloatingPanel blockFloatingPanel = blockFloatingPanelArray1[i];
-                if (blockFloatingPanel == null)
+                BlockFloatingPanel block = blocksDocking[i];
+                if (block == null)
                 {
                     continue;
                 }
                 if (base.dataSet != null)
                 {
-                    blockFloatingPanel.InitDataSet(ref base.dataSet);
+                    block.InitDataSet(ref base.dataSet);
                 }
-                bool flag = false;
-                RectangleF drawingSize;
-                if (blockFloatingPanel.DockingType != DockingType.Fill)
+                bool autosizeChanged = false;
+                RectangleF rectChild;
+                if (block.DockingType != DockingType.Fill)
                 {
-                    drawingSize = blockFloatingPanel.GetDrawingSize(ref gr, rectBlockRef, false, out flag);
+                    rectChild = block.GetDrawingSize(ref gr, rectBlockRef, false, out autosizeChanged);
                 }
                 else
                 {
-                    RectangleF rectangleF = rectBlockRef;
-                    RectangleF item = (RectangleF)arrChildRects[0];
-                    this.SetFillRect(ref rectangleF, item, blockFloatingPanel);
-                    drawingSize = blockFloatingPanel.GetDrawingSize(ref gr, rectangleF, true, out flag);
+                    RectangleF rectForDrawing = rectBlockRef;
+                    RectangleF rectDockLeft = (RectangleF)arrChildRects[0];
+                    this.SetFillRect(ref rectForDrawing, rectDockLeft, block);
+                    rectChild = block.GetDrawingSize(ref gr, rectForDrawing, true, out autosizeChanged);
                 }
-                switch (blockFloatingPanel.DockingType)
+                switch (block.DockingType)
                 {
                     case DockingType.Left:
                         {
-                            if (rectBlock.Right < drawingSize.Right && allowAutosize)
+                            if (rectBlock.Right < rectChild.Right && allowAutosize)
                             {
-                                rectBlock.Width = drawingSize.Right - rectBlock.X;
+                                rectBlock.Width = rectChild.Right - rectBlock.X;
                             }
-                            RectangleF rectangleF1 = rectBlockRef;
-                            drawingSize.X = rectBlock.X;
-                            rectBlock.X = rectBlock.X + drawingSize.Width;
-                            rectBlock.Width = rectBlock.Width - drawingSize.Width;
-                            rectBlockRef.X = rectBlockRef.X + drawingSize.Width;
-                            rectBlockRef.Width = rectBlockRef.Width - drawingSize.Width;
-                            if (flag)
+                            RectangleF rectBlockRefLeft = rectBlockRef;
+                            rectChild.X = rectBlock.X;
+                            rectBlock.X = rectBlock.X + rectChild.Width;
+                            rectBlock.Width = rectBlock.Width - rectChild.Width;
+                            rectBlockRef.X = rectBlockRef.X + rectChild.Width;
+                            rectBlockRef.Width = rectBlockRef.Width - rectChild.Width;
+                            if (autosizeChanged)
                             {
-                                bool flag1 = false;
-                                ArrayList arrayLists = new ArrayList();
-                                RectangleF rectangleF2 = rectBlock;
-                                this.ProcessChildLayout(ref gr, ref arrayLists, blocksDockingLeft, blocksDockingRight, blocksDockingFill, DockingType.Right, ref rectangleF2, rectangleF1, allowAutosize);
-                                foreach (object obj in arrayLists)
+                                bool intersectionFound = false;
+                                ArrayList arrChildRectsDockRight = new ArrayList();
+                                RectangleF rectBlockTmp = rectBlock;
+                                this.ProcessChildLayout(ref gr, ref arrChildRectsDockRight, blocksDockingLeft, blocksDockingRight, blocksDockingFill, DockingType.Right, ref rectBlockTmp, rectBlockRefLeft, allowAutosize);
+                                foreach (object childRectDockRight in arrChildRectsDockRight)
                                 {
-                                    rectangleF2 = (RectangleF)obj;
-                                    if (!drawingSize.IntersectsWith(rectangleF2))
+                                    rectBlockTmp = (RectangleF)childRectDockRight;
+                                    if (!rectChild.IntersectsWith(rectBlockTmp))
                                     {
                                         continue;
                                     }
-                                    flag1 = true;
+                                    intersectionFound = true;
                                     break;
                                 }
-                                if (flag1)
+                                if (intersectionFound)
                                 {
-                                    rectBlock.Y = drawingSize.Bottom;
+                                    rectBlock.Y = rectChild.Bottom;
                                     break;
                                 }
                                 else
@@ -425,28 +424,28 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                         }
                     case DockingType.Right:
                         {
-                            if (rectBlock.X > drawingSize.X && allowAutosize)
+                            if (rectBlock.X > rectChild.X && allowAutosize)
                             {
-                                rectBlock.Width = rectBlock.Width + (rectBlock.X - drawingSize.X);
-                                rectBlock.X = drawingSize.X;
+                                rectBlock.Width = rectBlock.Width + (rectBlock.X - rectChild.X);
+                                rectBlock.X = rectChild.X;
                             }
-                            drawingSize.X = rectBlock.Right - drawingSize.Width;
-                            drawingSize.Y = rectBlock.Y;
-                            rectBlock.Width = rectBlock.Width - drawingSize.Width;
-                            rectBlockRef.Width = rectBlockRef.Width - drawingSize.Width;
+                            rectChild.X = rectBlock.Right - rectChild.Width;
+                            rectChild.Y = rectBlock.Y;
+                            rectBlock.Width = rectBlock.Width - rectChild.Width;
+                            rectBlockRef.Width = rectBlockRef.Width - rectChild.Width;
                             break;
                         }
                     case DockingType.Fill:
                         {
-                            if (rectBlock.X > drawingSize.X && allowAutosize)
+                            if (rectBlock.X > rectChild.X && allowAutosize)
                             {
-                                rectBlock.Width = rectBlock.Width + (rectBlock.X - drawingSize.X);
-                                rectBlock.X = drawingSize.X;
+                                rectBlock.Width = rectBlock.Width + (rectBlock.X - rectChild.X);
+                                rectBlock.X = rectChild.X;
                             }
                             break;
                         }
                 }
-                arrChildRects.Add(drawingSize);
+                arrChildRects.Add(rectChild);
             }
         }
 
@@ -454,17 +453,17 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
         {
             foreach (object child in base.Childs)
             {
-                BlockFloatingPanel blockFloatingPanel = (BlockFloatingPanel)child;
-                if (blockFloatingPanel == null)
+                BlockFloatingPanel blockTmp = (BlockFloatingPanel)child;
+                if (blockTmp == null)
                 {
                     continue;
                 }
-                if (blockFloatingPanel.DockingType == DockingType.Left && rectForDrawing.X < dockRect.Right)
+                if (blockTmp.DockingType == DockingType.Left && rectForDrawing.X < dockRect.Right)
                 {
                     rectForDrawing.X = dockRect.Right;
                     rectForDrawing.Width = rectForDrawing.Right - dockRect.Right;
                 }
-                if (blockFloatingPanel.DockingType != DockingType.Right || !(dockRect.X > rectForDrawing.X))
+                if (blockTmp.DockingType != DockingType.Right || !(dockRect.X > rectForDrawing.X))
                 {
                     continue;
                 }
@@ -474,23 +473,23 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 
         private RectangleF ExecuteResizing(RectangleF rectParentBlock, bool staticMode, out bool allowAutosize)
         {
-            RectangleF empty = RectangleF.Empty;
-            bool flag = true;
+            RectangleF retVal = RectangleF.Empty;
+            bool isDynamicMode = true;
             allowAutosize = true;
             if (this.position.Width > 0f & staticMode)
             {
-                flag = false;
+                isDynamicMode = false;
             }
-            empty = this.RecalculateDrawingRegion(this.position, rectParentBlock, false);
+            retVal = this.RecalculateDrawingRegion(this.position, rectParentBlock, false);
             if (this.dockingType == DockingType.Right)
             {
-                empty.X = rectParentBlock.Right - empty.Width;
+                retVal.X = rectParentBlock.Right - retVal.Width;
             }
             if (this.AutosizeX)
             {
-                if (flag)
+                if (isDynamicMode)
                 {
-                    empty.Width = rectParentBlock.Right - empty.Left;
+                    retVal.Width = rectParentBlock.Right - retVal.Left;
                 }
                 else
                 {
@@ -507,9 +506,9 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             }
             if (this.AutosizeY)
             {
-                empty.Height = rectParentBlock.Height - (empty.Y - rectParentBlock.Y);
+                retVal.Height = rectParentBlock.Height - (retVal.Y - rectParentBlock.Y);
             }
-            return empty;
+            return retVal;
         }
 
         private void DoDraw(ref Graphics gr, RectangleF rectDrawRegion, PointF offset)
@@ -519,106 +518,103 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             rectDrawRegion.Y += offset.Y;
             rectDrawRegion.Height -= offset.Y;
             rectDrawRegion.Width -= offset.X;
-            RectangleF rectangleF = rectDrawRegion;
-            gr.FillRectangle(solidBrush, rectangleF);
-            this.DoDrawBorder(ref gr, rectangleF, rectDrawRegion);
+            RectangleF rectActDrawRegion = rectDrawRegion;
+            gr.FillRectangle(solidBrush, rectActDrawRegion);
+            this.DoDrawBorder(ref gr, rectActDrawRegion, rectDrawRegion);
             solidBrush.Dispose();
             if (this.IsFloatingLayout())
             {
-                this.DoDrawFloatChilds(ref gr, rectangleF);
+                this.DoDrawFloatChilds(ref gr, rectActDrawRegion);
                 return;
             }
-            this.DoDrawFixedChild(ref gr, rectangleF);
+            this.DoDrawFixedChild(ref gr, rectActDrawRegion);
         }
 
         private void DoDrawFloatChilds(ref Graphics gr, RectangleF rectDrawRegion)
         {
-            bool flag;
-            this.ExecuteResizing(rectDrawRegion, false, out flag);
-            ArrayList arrayLists = new ArrayList();
-            RectangleF rectangleF = rectDrawRegion;
-            ArrayList arrayLists1 = new ArrayList();
-            ArrayList arrayLists2 = new ArrayList();
-            ArrayList arrayLists3 = new ArrayList();
+            bool allowAutosize;
+            this.ExecuteResizing(rectDrawRegion, false, out allowAutosize);
+            ArrayList arrChildRects = new ArrayList();
+            RectangleF localChildsRect = rectDrawRegion;
+            ArrayList arrChildsFill = new ArrayList();
+            ArrayList arrChildsLeft = new ArrayList();
+            ArrayList arrChildsRight = new ArrayList();
             foreach (BlockFloatingPanel child in base.Childs)
             {
                 switch (child.DockingType)
                 {
                     case DockingType.Left:
                         {
-                            arrayLists2.Add(child);
+                            arrChildsLeft.Add(child);
                             break;
                         }
                     case DockingType.Right:
                         {
-                            arrayLists3.Add(child);
+                            arrChildsRight.Add(child);
                             break;
                         }
                     case DockingType.Fill:
                         {
-                            arrayLists1.Add(child);
+                            arrChildsFill.Add(child);
                             break;
                         }
                 }
             }
-            BlockFloatingPanel[] array = (BlockFloatingPanel[])arrayLists1.ToArray(typeof(BlockFloatingPanel));
-            BlockFloatingPanel[] blockFloatingPanelArray = (BlockFloatingPanel[])arrayLists2.ToArray(typeof(BlockFloatingPanel));
-            BlockFloatingPanel[] blockFloatingPanelArray1 = (BlockFloatingPanel[])arrayLists3.ToArray(typeof(BlockFloatingPanel));
-            this.ProcessChildLayout(ref gr, ref arrayLists, blockFloatingPanelArray, blockFloatingPanelArray1, array, DockingType.Left, ref rectDrawRegion, rectangleF, flag);
-            int num = 0;
-            BlockFloatingPanel[] blockFloatingPanelArray2 = blockFloatingPanelArray;
-            for (int i = 0; i < blockFloatingPanelArray2.Length; i++)
+            BlockFloatingPanel[] childBlocksFill = (BlockFloatingPanel[])arrChildsFill.ToArray(typeof(BlockFloatingPanel));
+            BlockFloatingPanel[] childBlocksLeft = (BlockFloatingPanel[])arrChildsLeft.ToArray(typeof(BlockFloatingPanel));
+            BlockFloatingPanel[] childBlocksRight = (BlockFloatingPanel[])arrChildsRight.ToArray(typeof(BlockFloatingPanel));
+            this.ProcessChildLayout(ref gr, ref arrChildRects, childBlocksLeft, childBlocksRight, childBlocksFill, DockingType.Left, ref rectDrawRegion, localChildsRect, allowAutosize);
+            int rectIndex = 0;
+            for (int i = 0; i < childBlocksLeft.Length; i++)
             {
-                BlockFloatingPanel blockFloatingPanel = blockFloatingPanelArray2[i];
-                if (blockFloatingPanel == null)
+                BlockFloatingPanel block = childBlocksLeft[i];
+                if (block == null)
                 {
                     continue;
                 }
                 if (base.dataSet != null)
                 {
-                    blockFloatingPanel.InitDataSet(ref base.dataSet);
+                    block.InitDataSet(ref base.dataSet);
                 }
-                RectangleF item = (RectangleF)arrayLists[num++];
-                ProcessVerticalDocking(blockFloatingPanel, ref item, rectangleF);
-                blockFloatingPanel.DrawBlock(ref gr, item, new PointF(0f, 0f));
+                RectangleF childRect = (RectangleF)arrChildRects[rectIndex++];
+                ProcessVerticalDocking(block, ref childRect, localChildsRect);
+                block.DrawBlock(ref gr, childRect, new PointF(0f, 0f));
             }
-            int num1 = arrayLists.Count;
-            this.ProcessChildLayout(ref gr, ref arrayLists, blockFloatingPanelArray, blockFloatingPanelArray1, array, DockingType.Right, ref rectDrawRegion, rectangleF, flag);
-            num = num1;
-            BlockFloatingPanel[] blockFloatingPanelArray3 = blockFloatingPanelArray1;
-            for (int j = 0; j < blockFloatingPanelArray3.Length; j++)
+            int rightRectsStartIndex = arrChildRects.Count;
+            this.ProcessChildLayout(ref gr, ref arrChildRects, childBlocksLeft, childBlocksRight, childBlocksFill, DockingType.Right, ref rectDrawRegion, localChildsRect, allowAutosize);
+            rectIndex = rightRectsStartIndex;
+            for (int j = 0; j < childBlocksRight.Length; j++)
             {
-                BlockFloatingPanel blockFloatingPanel1 = blockFloatingPanelArray3[j];
-                if (blockFloatingPanel1 == null)
+                BlockFloatingPanel block = childBlocksRight[j];
+                if (block == null)
                 {
                     continue;
                 }
                 if (base.dataSet != null)
                 {
-                    blockFloatingPanel1.InitDataSet(ref base.dataSet);
+                    block.InitDataSet(ref base.dataSet);
                 }
-                RectangleF rectangleF1 = (RectangleF)arrayLists[num++];
-                ProcessVerticalDocking(blockFloatingPanel1, ref rectangleF1, rectangleF);
-                blockFloatingPanel1.DrawBlock(ref gr, rectangleF1, new PointF(0f, 0f));
+                RectangleF childRect = (RectangleF)arrChildRects[rectIndex++];
+                ProcessVerticalDocking(block, ref childRect, localChildsRect);
+                block.DrawBlock(ref gr, childRect, new PointF(0f, 0f));
             }
-            int num2 = arrayLists.Count;
-            this.ProcessChildLayout(ref gr, ref arrayLists, blockFloatingPanelArray, blockFloatingPanelArray1, array, DockingType.Fill, ref rectDrawRegion, rectangleF, flag);
-            num = num2;
-            BlockFloatingPanel[] blockFloatingPanelArray4 = array;
-            for (int k = 0; k < blockFloatingPanelArray4.Length; k++)
+            int fillRectsStartIndex = arrChildRects.Count;
+            this.ProcessChildLayout(ref gr, ref arrChildRects, childBlocksLeft, childBlocksRight, childBlocksFill, DockingType.Fill, ref rectDrawRegion, localChildsRect, allowAutosize);
+            rectIndex = fillRectsStartIndex;
+            for (int k = 0; k < childBlocksFill.Length; k++)
             {
-                BlockFloatingPanel blockFloatingPanel2 = blockFloatingPanelArray4[k];
-                if (blockFloatingPanel2 == null)
+                BlockFloatingPanel block = childBlocksFill[k];
+                if (block == null)
                 {
                     continue;
                 }
                 if (base.dataSet != null)
                 {
-                    blockFloatingPanel2.InitDataSet(ref base.dataSet);
+                    block.InitDataSet(ref base.dataSet);
                 }
-                RectangleF item1 = (RectangleF)arrayLists[num++];
-                ProcessVerticalDocking(blockFloatingPanel2, ref item1, rectangleF);
-                blockFloatingPanel2.DrawBlock(ref gr, item1, new PointF(0f, 0f));
+                RectangleF childRect = (RectangleF)arrChildRects[rectIndex++];
+                ProcessVerticalDocking(block, ref childRect, localChildsRect);
+                block.DrawBlock(ref gr, childRect, new PointF(0f, 0f));
             }
         }
 
@@ -628,8 +624,8 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
             {
                 return;
             }
-            BlockBase item = (BlockBase)base.Childs[0];
-            item.DrawBlock(ref gr, rectDrawRegion, new PointF(0f, 0f));
+            BlockBase blockChild = (BlockBase)base.Childs[0];
+            blockChild.DrawBlock(ref gr, rectDrawRegion, new PointF(0f, 0f));
         }
     }
 }
