@@ -336,7 +336,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
 			RectangleF curRect = GetDrawingSize( ref gr, rectDrawRegion, false, out outOfDrawingArea );
 			StopSizeCalculation();
 			DoDrawBorder(ref gr, curRect, rectDrawRegion );
-			curRect.Width = (curRect.Width - (NumberOfColumns - 1) * GetColumnSeparatorWidth(curRect.Width) ) / 2;
+			curRect.Width = (curRect.Width - (NumberOfColumns - 1) * GetColumnSeparatorWidth(curRect.Width) ) / NumberOfColumns;
 
 			if( dataSet != null && dataSet.Tables.Contains( mainTable ) )
 				availableData = GetAvailableData(ref gr, curRect);
