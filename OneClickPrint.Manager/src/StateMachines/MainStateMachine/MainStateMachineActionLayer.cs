@@ -129,7 +129,7 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.Manager.StateMachines.
         oneClickPrintCatalogProvidedService = signalContainer.Sender as OneClickPrintCatalogProvidedService;
 
         oneClickPrintCatalogProvidedService.Client.OpenCatalogResponse( signalContainer.SignalIdentifier,
-                                                                        context.ExecutionResult.Result.ResponseCode,
+                                                                        CoDIAException.Success,
                                                                         ( OneClickPrintCatalogHandle )moduleLifetimeManager.StateMachineConnector.OCPCatalogService.CatalogHandle );
 
         moduleLifetimeManager.StateMachineConnector.SendSignalToStateMachine( StateMachineType.InitializationStateMachine,
