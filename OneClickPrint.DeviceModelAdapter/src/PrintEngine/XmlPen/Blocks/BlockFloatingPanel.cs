@@ -373,8 +373,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.DeviceModelAdapter.Pri
                 else
                 {
                     RectangleF rectForDrawing = rectBlockRef;
-                    RectangleF rectDockLeft = (RectangleF)arrChildRects[0];
-                    this.SetFillRect(ref rectForDrawing, rectDockLeft, block);
+                    if (arrChildRects.Count > 0)
+                    {
+                        RectangleF rectDockLeft = (RectangleF)arrChildRects[0];
+                        this.SetFillRect(ref rectForDrawing, rectDockLeft, block);
+                    }
                     rectChild = block.GetDrawingSize(ref gr, rectForDrawing, true, out autosizeChanged);
                 }
                 switch (block.DockingType)

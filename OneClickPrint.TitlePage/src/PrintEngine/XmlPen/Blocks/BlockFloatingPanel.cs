@@ -452,8 +452,11 @@ namespace ZenbeFen.Components.CoDIABased.EH.OneClickPrint.TitlePage.PrintEngine.
                     {
                         RectangleF rectForDrawing = rectBlockRef;
 
-                        RectangleF rectDockLeft = (RectangleF)arrChildRects[0];
-                        this.PrivateSetFillRect(ref rectForDrawing, rectDockLeft, block);
+                        if (arrChildRects.Count > 0)
+                        {
+                            RectangleF rectDockLeft = (RectangleF)arrChildRects[0];
+                            this.PrivateSetFillRect(ref rectForDrawing, rectDockLeft, block);
+                        }
                         rectChild = block.GetDrawingSize(ref gr, rectForDrawing, true, out autosizeChanged);
                     }
                     else
